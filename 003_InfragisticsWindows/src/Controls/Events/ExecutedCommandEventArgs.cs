@@ -1,0 +1,24 @@
+using System.Windows;
+using System.Windows.Input;
+namespace Infragistics.Windows.Controls.Events
+{
+	/// <summary>
+	/// Not cancelable, unlike ExecutingCommandEventArgs; the command is stored without a null
+	/// check.
+	/// </summary>
+	public class ExecutedCommandEventArgs : RoutedEventArgs
+	{
+		private RoutedCommand _command;
+		public ExecutedCommandEventArgs(RoutedCommand command)
+		{
+			this._command = command;
+		}
+		public RoutedCommand Command
+		{
+			get
+			{
+				return this._command;
+			}
+		}
+	}
+}
