@@ -4424,7 +4424,7 @@ namespace Infragistics.Windows.DataPresenter
 
 					// By default a click cycles: ascending goes to descending, and anything else
 					// to ascending.
-					if (currentStatus == SortStatus.SortedAscending)					
+					if (currentStatus == SortStatus.Ascending)					
 						direction = ListSortDirection.Descending;
 					else
 						direction = ListSortDirection.Ascending;
