@@ -53,7 +53,7 @@ namespace Infragistics.Windows.DataPresenter
 			if (commandWrapper == null)
 				throw new ArgumentNullException("commandWrapper");
 
-			return this.ExecuteCommandImpl(commandWrapper.Command, null);
+			return this.ExecuteCommandImpl(commandWrapper.Command, null, true);
 		}
 
 		/// <summary>
@@ -63,7 +63,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <returns>True if the command was actually executed</returns>
 		public bool ExecuteCommand(RoutedCommand command)
 		{
-			return this.ExecuteCommandImpl(command, null);
+			return this.ExecuteCommandImpl(command, null, true);
 		}
 		#endregion //ExecuteCommand
 

@@ -30,6 +30,9 @@ namespace Infragistics.Windows.DataPresenter
 
 		internal void BumpSortVersion()
 		{
+			// the sort of every layout changes, so the overall sort version (OverallSortVersion) moves too
+			this._overallSortVersion++;
+
 			if (_fieldLayouts == null || _fieldLayouts.Count < 1)
 				return;
 
@@ -278,7 +281,7 @@ namespace Infragistics.Windows.DataPresenter
 		internal void ClearItemsHost()
 		{
 			if (null != this._currentRecordListControl)
-				this.SetPanelSettings(this._currentRecordListControl, null);
+				SetPanelSettings(this._currentRecordListControl, null);
 		}
 
 		internal bool ClearSelectedCells()
@@ -1078,7 +1081,7 @@ namespace Infragistics.Windows.DataPresenter
 			if (null != panel)
 			{
 				panel.InvalidateMeasure();
-				this.SetPanelSettings(this._currentRecordListControl, null);
+				SetPanelSettings(this._currentRecordListControl, null);
 			}
 
 			if (null != this.DefaultFieldLayout)

@@ -493,7 +493,7 @@ namespace Infragistics.Windows.DataPresenter
 					return strategy;
 			}
 
-			FieldLayout fl = this.GetFieldLayoutForSelectableItem(item);
+			FieldLayout fl = GetFieldLayoutForSelectableItem(item);
 
 			if (fl != null)
 				return fl.GetSelectionStrategyForItem(item);
@@ -826,7 +826,7 @@ namespace Infragistics.Windows.DataPresenter
 		{
 			RoutedCommand cmd = commandInfo.RoutedCommand;
 
-			return cmd != null && this.ExecuteCommandImpl(cmd, commandInfo.Parameter);
+			return cmd != null && this.ExecuteCommandImpl(cmd, commandInfo.Parameter, true);
 		}
 		#endregion //Execute
 

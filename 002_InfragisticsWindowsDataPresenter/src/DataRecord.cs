@@ -1320,6 +1320,18 @@ namespace Infragistics.Windows.DataPresenter
 
 			#endregion //DeleteHelper
 
+			#region GetCellClickActionResolved
+
+		/// <summary>
+		/// Returns the action taken when a cell of this record in the specified field is clicked.
+		/// </summary>
+		internal CellClickAction GetCellClickActionResolved( Field field )
+		{
+			return field.CellClickActionResolved;
+		}
+
+			#endregion //GetCellClickActionResolved
+
 
         #region InitializeDataItem
 

@@ -18,7 +18,7 @@ namespace Infragistics.Windows.DataPresenter
 	/// <summary>
 	/// Field class
 	/// </summary>
-	public class Field : Infragistics.Windows.Helpers.DependencyObjectNotifier, Infragistics.Windows.Selection.ISelectableItem
+	public partial class Field : Infragistics.Windows.Helpers.DependencyObjectNotifier, Infragistics.Windows.Selection.ISelectableItem
 	{
 		#region Constants
 
@@ -4793,7 +4793,7 @@ namespace Infragistics.Windows.DataPresenter
 					// Increment the version number so we know to invalidate the measure cache
 					// if the group by area has a desired size.
 					//
-					if ( presenter.GroupByAreaLocation != DisplayAreaLocation.Undefined )
+					if ( presenter.GroupByAreaLocation != GroupByAreaLocation.None )
 						presenter.GroupByArea.StyleVersionNumber++;
 
 					presenter.InvalidateGeneratedStylesAsync();

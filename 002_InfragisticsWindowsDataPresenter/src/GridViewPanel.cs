@@ -1023,7 +1023,7 @@ namespace Infragistics.Windows.DataPresenter
 				// is a data record whose layout places labels in a separate header.
 				bool isContainerSpecialRecordPresenter = 
 						closestToTopRecord != null &&
-						closestToTopRecord.ParentCollection.RecordsType == RecordsType.DataRecords &&
+						closestToTopRecord.ParentCollection.RecordsType == RecordType.DataRecord &&
 						closestToTopRecord.FieldLayout != null &&
 						closestToTopRecord.FieldLayout.LabelLocationResolved == LabelLocation.SeparateHeader;
 
@@ -2548,7 +2548,7 @@ namespace Infragistics.Windows.DataPresenter
 							// A record shows its own header only when its layout differs from the
 							// previous record's layout, and that layout uses a separate header.
 							bool isRecordInFieldLayout = rp.FieldLayout != lastFieldLayout && 
-									  record.ParentCollection.RecordsType == RecordsType.DataRecords &&
+									  record.ParentCollection.RecordsType == RecordType.DataRecord &&
 									  rp.Visibility == Visibility.Visible &&
 									  rp.FieldLayout.LabelLocationResolved == LabelLocation.SeparateHeader;
 

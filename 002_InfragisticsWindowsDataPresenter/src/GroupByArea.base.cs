@@ -228,12 +228,12 @@ namespace Infragistics.Windows.DataPresenter
 			this.SetBinding(GroupByArea.DefaultPrompt1Property, Utilities.CreateBindingObject(
 				"Value",
 				BindingMode.OneWay,
-				Infragistics.Windows.DataPresenter.Resources.GetDynamicResourceString("GroupByArea_Prompt1")));
+				SR.GetDynamicResourceString("GroupByArea_Prompt1", null, null)));
 
 			this.SetBinding(GroupByArea.DefaultPrompt2Property, Utilities.CreateBindingObject(
 				"Value",
 				BindingMode.OneWay,
-				Infragistics.Windows.DataPresenter.Resources.GetDynamicResourceString("GroupByArea_Prompt2")));
+				SR.GetDynamicResourceString("GroupByArea_Prompt2", null, null)));
 
 			// wireup
 			if (_dataPresenter != null)

@@ -397,7 +397,7 @@ namespace Infragistics.Windows.DataPresenter
             {
                 if (null != this._record)
                 {
-                    ExpansionIndicatorVisibility iv = this._record.ExpansionIndicatorVisibility;
+                    Visibility iv = this._record.ExpansionIndicatorVisibility;
                 }
 
                 if (null == this._element)

@@ -95,7 +95,7 @@ namespace Infragistics.Windows.DataPresenter
             // One-way binding keeps the view's settings following this control's ViewSettings
             // whenever it is replaced.
             this.CurrentViewInternal.SetBinding(CarouselView.ViewSettingsProperty,
-                Infragistics.Windows.DataPresenter.Utilities.CreateBindingObject(XamDataCarousel.ViewSettingsProperty, System.Windows.Data.BindingMode.OneWay, this));
+                Infragistics.Windows.Utilities.CreateBindingObject(XamDataCarousel.ViewSettingsProperty, System.Windows.Data.BindingMode.OneWay, this));
 		}
 
 		/// <summary>

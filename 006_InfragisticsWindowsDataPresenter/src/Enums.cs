@@ -105,6 +105,8 @@ namespace Infragistics.Windows.DataPresenter
 	{
 		GridView = 0,
 		CardView = 1,
+		// cells presented as in a grid view (the grid view's template generator reports GridView)
+		Presenter = GridView,
 	}
 
 	internal enum CellTemplateType
@@ -198,6 +200,8 @@ namespace Infragistics.Windows.DataPresenter
 		ExpandAlways = 1,
 		ShowExpansionIndicator = 2,
 		ShowExpansionIndicatorIfSiblingsExist = 3,
+		// never expanded for good, like ShowExpansionIndicator (see ExpandableFieldRecord.IsExpandedAlways)
+		ShowExpansionIndicatorIfChildrenExist = ShowExpansionIndicator,
 	}
 
 	/// <summary>When the header of an expandable field record is displayed.</summary>
@@ -246,6 +250,8 @@ namespace Infragistics.Windows.DataPresenter
 		Moved = 0,
 		Fixed = 1,
 		Unfixed = 2,
+		// a scrolling field was fixed
+		FixedFromScrolling = Fixed,
 	}
 
 	/// <summary>How field values are compared when sorting.</summary>
@@ -342,6 +348,8 @@ namespace Infragistics.Windows.DataPresenter
 		None = 1,
 		Top = 2,
 		Bottom = 3,
+		// no Top/Bottom override: the record's own fixed state applies
+		Scrolling = Default,
 	}
 
 	/// <summary>Location of the group-by area.</summary>
@@ -441,6 +449,9 @@ namespace Infragistics.Windows.DataPresenter
 		Below = 3,
 		Next = 4,
 		Previous = 5,
+		// next/previous in the panel's own order (what Next/Previous do)
+		RelativeNext = Next,
+		RelativePrevious = Previous,
 	}
 
 	/// <summary>Type of scroll within a panel.</summary>
@@ -459,6 +470,9 @@ namespace Infragistics.Windows.DataPresenter
 		AcrossParentsAndWrap = 1,
 		StayWithinParentNoWrap = 2,
 		StayWithinParentAndWrap = 3,
+		// across parents through the overall scroll order, stopping at either end
+		WithinBand = AcrossParentsNoWrap,
+		StayWithinParentWrap = StayWithinParentAndWrap,
 	}
 
 	/// <summary>Action taken on records that are filtered out.</summary>
@@ -483,6 +497,8 @@ namespace Infragistics.Windows.DataPresenter
 	{
 		PreloadRecords = 0,
 		LoadOnDemand = 1,
+		// every record is created up front
+		Always = PreloadRecords,
 	}
 
 	/// <summary>Location of the record selector.</summary>
@@ -546,12 +562,15 @@ namespace Infragistics.Windows.DataPresenter
 		DeferredWithScrollTips = 0,
 		Deferred = 1,
 		Immediate = 2,
+		// deferred dragging with the record scroll tip
+		Default = DeferredWithScrollTips,
 	}
 
 	/// <summary>States of the control used by commands.</summary>
 	[Flags]
 	public enum States : long
 	{
+		None = 0L,
 		/// <summary>
 		/// Each state is a distinct power of two in a long, so any combination fits in one value.
 		/// The highest defined bit is 2 to the 26th (67108864).

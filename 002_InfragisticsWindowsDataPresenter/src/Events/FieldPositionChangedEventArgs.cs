@@ -6,6 +6,7 @@ namespace Infragistics.Windows.DataPresenter.Events
 		#region Private Members
 
 		private Field _field;
+		private FieldPositionChangeReason _changeReason;
 
 		#endregion //Private Members
 
@@ -15,6 +16,12 @@ namespace Infragistics.Windows.DataPresenter.Events
 		{
 			// Raised after the move, so the field already has its new position.
 			_field = field;
+		}
+
+		internal FieldPositionChangedEventArgs( Field field, FieldPositionChangeReason changeReason )
+			: this( field )
+		{
+			_changeReason = changeReason;
 		}
 
 		#endregion //Constructor
@@ -32,6 +39,18 @@ namespace Infragistics.Windows.DataPresenter.Events
 		}
 
 			#endregion //Field
+
+			#region ChangeReason
+
+		/// <summary>
+		/// Returns why the field's position changes
+		/// </summary>
+		public FieldPositionChangeReason ChangeReason
+		{
+			get { return _changeReason; }
+		}
+
+			#endregion //ChangeReason
 
 		#endregion //Properties
 	}

@@ -8,6 +8,7 @@ namespace Infragistics.Windows.DataPresenter.Events
 		#region Private Members
 
 		private Field _field;
+		private FieldPositionChangeReason _changeReason;
 
 		#endregion //Private Members
 
@@ -17,6 +18,12 @@ namespace Infragistics.Windows.DataPresenter.Events
 		{
 			// Cancelling through the base args stops the field from moving.
 			_field = field;
+		}
+
+		internal FieldPositionChangingEventArgs( Field field, FieldPositionChangeReason changeReason )
+			: this( field )
+		{
+			_changeReason = changeReason;
 		}
 
 		#endregion //Constructor
@@ -34,6 +41,18 @@ namespace Infragistics.Windows.DataPresenter.Events
 		}
 
 			#endregion //Field
+
+			#region ChangeReason
+
+		/// <summary>
+		/// Returns why the field's position changes
+		/// </summary>
+		public FieldPositionChangeReason ChangeReason
+		{
+			get { return _changeReason; }
+		}
+
+			#endregion //ChangeReason
 
 		#endregion //Properties
 	}

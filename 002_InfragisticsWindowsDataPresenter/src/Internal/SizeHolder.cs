@@ -467,7 +467,7 @@ namespace Infragistics.Windows.DataPresenter.Internal
 		/// more. Every non-null entry is subscribed to and never unsubscribed.
 		/// </summary>
 		internal SpannedSizeHolder( SizeHolder[] spannedSizeHolders, int index, int span )
-			: base( null )
+			: base( (Field)null )
 		{
 			if ( null == spannedSizeHolders )
 				throw new ArgumentNullException( "spannedSizeHolders" );
@@ -785,7 +785,7 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
 		#region Constructor
 
-		internal MergedSizeHolder( ) : base( null ) { }
+		internal MergedSizeHolder( ) : base( (Field)null ) { }
 		#endregion //Constructor
 
 		#region GetSizeHolderForCellValue

@@ -309,6 +309,18 @@ namespace Infragistics.Windows.DataPresenter.Internal
 			return _cellPlaceHolders[index];
 		}
 
+		internal Thickness GetCellPresenterMargin( Field field )
+		{
+			if (null == _lastCellArea)
+				InitializeCachedCellArea();
+
+			// The margin the template gives the field's cell element; none when the field has no
+			// element in the template.
+			Control element = GetCellElement(field);
+
+			return null != element ? element.Margin : new Thickness();
+		}
+
 		internal Grid GetCellGrid()
 		{
 			if (null == _lastCellArea)
