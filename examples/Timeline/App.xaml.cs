@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace TimelineExample
+{
+    /// <summary>
+    /// Starts the example window.
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}
