@@ -1,0 +1,113 @@
+using System.Collections;
+using System.Windows;
+using System.Windows.Input;
+using Infragistics.Windows.Controls;
+using Infragistics.Windows.Helpers;
+
+namespace Infragistics.Windows.DockManager
+{
+	/// <summary>
+	/// The floating window of the <see cref="XamDockManager"/>: holds a root <see cref="SplitPane"/>
+	/// and is shown while that split pane is. It draws its own frame with a caption bar: dragging
+	/// the caption moves the window, double-clicking it docks the panes again.
+	/// </summary>
+	public class PaneToolWindow : ToolWindow, IPaneContainer
+	{
+		#region Constructor
+
+		static PaneToolWindow()
+		{
+			FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(PaneToolWindow), new FrameworkPropertyMetadata(typeof(PaneToolWindow)));
+			ToolWindow.UseOSNonClientAreaProperty.OverrideMetadata(typeof(PaneToolWindow), new FrameworkPropertyMetadata(KnownBoxes.FalseBox));
+		}
+
+		internal PaneToolWindow()
+		{
+		}
+
+		#endregion //Constructor
+
+		#region Base Class Overrides
+
+		#region OnMouseLeftButtonDown
+		/// <summary>
+		/// A press on the caption moves the window; a double-click on it docks the panes again.
+		/// </summary>
+		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+		{
+			base.OnMouseLeftButtonDown(e);
+
+			DependencyObject source = e.OriginalSource as DependencyObject;
+			FrameworkElement content = this.Content as FrameworkElement;
+
+			// presses within the panes are theirs
+			if (e.Handled || source == null || content == null || Utilities.IsDescendantOf(content, source))
+				return;
+
+			if (e.ClickCount == 2)
+			{
+				XamDockManager manager = XamDockManager.GetDockManager(this);
+
+				if (manager != null)
+				{
+					manager.ToggleDockedState(content);
+					e.Handled = true;
+				}
+			}
+			else
+			{
+				Window host = LogicalTreeHelper.GetParent(this) as Window;
+
+				if (host != null)
+				{
+					host.DragMove();
+					e.Handled = true;
+				}
+			}
+		}
+		#endregion //OnMouseLeftButtonDown
+
+		#endregion //Base Class Overrides
+
+		#region Methods
+
+		#region RefreshToolWindowState
+		/// <summary>
+		/// Shows the window while its split pane is visible, and hides it when the split pane is
+		/// collapsed (all its panes are hidden or went elsewhere).
+		/// </summary>
+		internal void RefreshToolWindowState()
+		{
+			UIElement content = this.Content as UIElement;
+			bool isVisible = content != null && content.Visibility == Visibility.Visible;
+
+			this.Visibility = isVisible ? Visibility.Visible : Visibility.Collapsed;
+		}
+		#endregion //RefreshToolWindowState
+
+		#endregion //Methods
+
+		#region IPaneContainer Members
+
+		IList IPaneContainer.Panes
+		{
+			get { return this.Content != null ? new object[] { this.Content } : new object[0]; }
+		}
+
+		bool IPaneContainer.CanBeRemoved
+		{
+			get { return this.Content == null; }
+		}
+
+		bool IPaneContainer.RemovePane(object pane)
+		{
+			if (pane == null || pane != this.Content)
+				return false;
+
+			this.Content = null;
+			return true;
+		}
+
+		#endregion //IPaneContainer Members
+	}
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace DockManagerExample
+{
+	public partial class App : Application
+	{
+	}
+}
