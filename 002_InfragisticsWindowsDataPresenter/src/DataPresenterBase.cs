@@ -333,9 +333,10 @@ namespace Infragistics.Windows.DataPresenter
 					KnownBoxes.TrueBox, // Default Value
 					new PropertyChangedCallback(OnIsNestedDataDisplayEnabledChanged)));
 
-			DataPresenterBase.RecordContainerGenerationModeProperty = DependencyProperty.Register("RecordContainerGenerationMode",				
-				typeof(Infragistics.Windows.Controls.ItemContainerGenerationMode), typeof(DataPresenterBase),
-				new FrameworkPropertyMetadata(Infragistics.Windows.Controls.ItemContainerGenerationMode.Recycle));
+			// The record panels read the mode that is set here, inherited.
+			DataPresenterBase.RecordContainerGenerationModeProperty = Infragistics.Windows.Virtualization.RecyclingItemsPanel.ItemContainerGenerationModeProperty.AddOwner(
+				typeof(DataPresenterBase),
+				new FrameworkPropertyMetadata(Infragistics.Windows.Controls.ItemContainerGenerationMode.Recycle, FrameworkPropertyMetadataOptions.Inherits));
 
 			DataPresenterBase.RecordLoadModeProperty = DependencyProperty.Register("RecordLoadMode",
 				typeof(Infragistics.Windows.DataPresenter.RecordLoadMode), typeof(DataPresenterBase),

@@ -28,6 +28,37 @@ namespace Infragistics.Windows.DataPresenter
 
 		#endregion //FixedLocation
 
+		#region FilterOperatorVisibilityResolved
+
+		/// <summary>
+		/// Whether the filter cell shows its operator drop-down: the field's settings, then the
+		/// layout's, then the presenter's; Enabled when none says.
+		/// </summary>
+		internal FilterOperatorVisibility FilterOperatorVisibilityResolved
+		{
+			get
+			{
+				FilterOperatorVisibility? visibility = null;
+
+				if ( null != this._settings )
+					visibility = this._settings.FilterOperatorVisibility;
+
+				FieldLayout fieldLayout = this.Owner;
+
+				if ( null == visibility && null != fieldLayout && fieldLayout.HasFieldSettings )
+					visibility = fieldLayout.FieldSettings.FilterOperatorVisibility;
+
+				DataPresenterBase dataPresenter = null != fieldLayout ? fieldLayout.DataPresenter : null;
+
+				if ( null == visibility && null != dataPresenter && dataPresenter.HasFieldSettings )
+					visibility = dataPresenter.FieldSettings.FilterOperatorVisibility;
+
+				return visibility ?? FilterOperatorVisibility.Enabled;
+			}
+		}
+
+		#endregion //FilterOperatorVisibilityResolved
+
 		#region LayoutConstraint
 
 		/// <summary>

@@ -1,0 +1,90 @@
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
+using Infragistics.Windows.DataPresenter.Events;
+
+namespace Infragistics.Windows.DataPresenter
+{
+	/// <summary>
+	/// Moves a field by dragging its label: while the mouse moves it keeps the field whose label
+	/// is under the mouse, and on a drop the two fields swap their grid positions.
+	/// </summary>
+	internal class FieldDragManager
+	{
+		#region Member Variables
+
+		private Field _field;
+		private DataPresenterBase _dataPresenter;
+		private Field _targetField;
+
+		#endregion // Member Variables
+
+		#region Constructor
+
+		internal FieldDragManager(Field field, DataPresenterBase dataPresenter)
+		{
+			GridUtilities.ValidateNotNull(field);
+			GridUtilities.ValidateNotNull(dataPresenter);
+
+			_field = field;
+			_dataPresenter = dataPresenter;
+		}
+
+		#endregion // Constructor
+
+		#region Methods
+
+		internal void OnMouseMove(MouseEventArgs e)
+		{
+			_targetField = null;
+
+			HitTestResult hit = VisualTreeHelper.HitTest(_dataPresenter, e.GetPosition(_dataPresenter));
+			DependencyObject element = null != hit ? hit.VisualHit : null;
+
+			while (null != element && !(element is LabelPresenter))
+				element = VisualTreeHelper.GetParent(element);
+
+			LabelPresenter label = element as LabelPresenter;
+			Field field = null != label ? label.Field : null;
+
+			if (null != field && field != _field && field.Owner == _field.Owner)
+				_targetField = field;
+		}
+
+		/// <summary>
+		/// Ends the drag; unless it was canceled, a field that may move swaps its position with
+		/// the field it was dropped on, after the FieldPositionChanging event allowed it.
+		/// </summary>
+		internal void OnDragEnd(MouseEventArgs e, bool canceled)
+		{
+			Field target = _targetField;
+			FieldLayout fieldLayout = _field.Owner;
+
+			_targetField = null;
+
+			if (canceled || null == target || null == fieldLayout || AllowFieldMoving.No == fieldLayout.AllowFieldMovingResolved)
+				return;
+
+			FieldPositionChangingEventArgs changingArgs = new FieldPositionChangingEventArgs(_field, FieldPositionChangeReason.Moved);
+			_dataPresenter.RaiseFieldPositionChanging(changingArgs);
+
+			if (changingArgs.Cancel)
+				return;
+
+			Field.FieldGridPosition from = _field.GridPosition;
+			Field.FieldGridPosition to = target.GridPosition;
+			int row = from.Row, column = from.Column;
+
+			_field.Row = to.Row;
+			_field.Column = to.Column;
+			target.Row = row;
+			target.Column = column;
+
+			fieldLayout.InvalidateGeneratedStyles(true, false);
+
+			_dataPresenter.RaiseFieldPositionChanged(new FieldPositionChangedEventArgs(_field, FieldPositionChangeReason.Moved));
+		}
+
+		#endregion // Methods
+	}
+}

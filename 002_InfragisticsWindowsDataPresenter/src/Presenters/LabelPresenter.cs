@@ -1,0 +1,98 @@
+using System.Windows;
+using System.Windows.Data;
+using System.Windows.Input;
+using Infragistics.Windows.Selection;
+
+namespace Infragistics.Windows.DataPresenter
+{
+	#region LabelPresenter Class
+
+	/// <summary>
+	/// Displays the label of a <see cref="Field"/>, in a header or inside a cell. A click on it performs
+	/// the field's label click action (sorting or selecting the field).
+	/// </summary>
+	public class LabelPresenter : DataItemPresenter
+	{
+		#region Constructor
+
+		static LabelPresenter()
+		{
+			FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(LabelPresenter), new FrameworkPropertyMetadata(typeof(LabelPresenter)));
+		}
+
+		#endregion //Constructor
+
+		#region Properties
+
+		internal override bool IsLabel
+		{
+			get { return true; }
+		}
+
+		internal override ISelectableItem SelectableItem
+		{
+			get { return this.Field; }
+		}
+
+		#endregion //Properties
+
+		#region Base class overrides
+
+		internal override void OnFieldChanged(Field oldField, Field newField)
+		{
+			base.OnFieldChanged(oldField, newField);
+
+			if (null != newField)
+				this.SetBinding(ContentProperty, Utilities.CreateBindingObject("Label", BindingMode.OneWay, newField));
+			else
+				BindingOperations.ClearBinding(this, ContentProperty);
+
+			DataPresenterBase dp = this.DataPresenter;
+
+			if (null != dp)
+				this.ApplySelectedStyle(dp.InternalLabelPresenterStyleSelector);
+		}
+
+		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+		{
+			base.OnMouseLeftButtonDown(e);
+
+			Field field = this.Field;
+
+			if (e.Handled || null == field)
+				return;
+
+			field.LastFieldLabelAccessed = this;
+
+			// the action is performed when the button is released over the label
+			if (this.CaptureMouse())
+				e.Handled = true;
+		}
+
+		protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+		{
+			base.OnMouseLeftButtonUp(e);
+
+			if (!this.IsMouseCaptured)
+				return;
+
+			this.ReleaseMouseCapture();
+			e.Handled = true;
+
+			Field field = this.Field;
+			DataPresenterBase dp = this.DataPresenter;
+
+			if (null == field || null == dp || !this.IsMouseOver)
+				return;
+
+			if (field.LabelClickActionResolved == LabelClickAction.SelectField)
+				RecordPresenter.ActivateAndSelect(dp, field);
+			else
+				field.PerformLabelClickAction();
+		}
+
+		#endregion //Base class overrides
+	}
+
+	#endregion //LabelPresenter Class
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace DataGridExample
+{
+	public partial class App : Application
+	{
+	}
+}
