@@ -5023,7 +5023,7 @@ namespace Infragistics.Windows.DataPresenter
 			{
 				this._isGroupBy = isGroupBy;
 
-				this.RaisePropertyChangedEvent("IsGroupByProperty");
+				this.RaisePropertyChangedEvent("IsGroupBy");
 			}
 		}
 

@@ -70,25 +70,17 @@ namespace Infragistics.Windows.DataPresenter
 			{
 				foreach (FieldLayout fieldLayout in layouts)
 				{
-					if (0 != (customizations & CustomizationType.GroupingAndSorting) && fieldLayout.HasSortedFields)
-						fieldLayout.SortedFields.Clear();
+					// sorting, extents and dragged positions are cleared by the layout itself (the
+					// fields' own Row and Column are settings, not customizations)
+					fieldLayout.ClearCustomizations(customizations);
 
 					if (0 != (customizations & CustomizationType.Summaries) && null != fieldLayout.SummaryDefinitionsIfAllocated)
 						fieldLayout.SummaryDefinitionsIfAllocated.Clear();
 
 					foreach (Field field in fieldLayout.Fields)
 					{
-						Field.FieldResizeInfo extent = field.ExplicitResizeInfoIfAllocated;
-
-						if (0 != (customizations & CustomizationType.FieldExtent) && null != extent)
-							extent.CellWidth = extent.CellHeight = extent.LabelWidth = extent.LabelHeight = double.NaN;
-
 						if (0 != (customizations & CustomizationType.FieldPosition))
-						{
-							field.ResetRow();
-							field.ResetColumn();
 							field.SetFixedLocation(FixedFieldLocation.Scrollable);
-						}
 					}
 
 					fieldLayout.InvalidateGeneratedStyles(true, false);
@@ -169,8 +161,16 @@ namespace Infragistics.Windows.DataPresenter
 						extent.LabelHeight = XmlConvert.ToDouble(element.GetAttribute("LabelHeight"));
 						break;
 					case "Position":
-						field.Row = XmlConvert.ToInt32(element.GetAttribute("Row"));
-						field.Column = XmlConvert.ToInt32(element.GetAttribute("Column"));
+						// a dragged position goes back among the layout's drag positions
+						if (element.HasAttribute("Row"))
+						{
+							if (null == fieldLayout._dragFieldLayoutInfo)
+								fieldLayout._dragFieldLayoutInfo = new Dictionary<Field, ItemLayoutInfo>();
+
+							fieldLayout._dragFieldLayoutInfo[field] = new ItemLayoutInfo(
+								XmlConvert.ToInt32(element.GetAttribute("Column")), XmlConvert.ToInt32(element.GetAttribute("Row")),
+								XmlConvert.ToInt32(element.GetAttribute("ColumnSpan")), XmlConvert.ToInt32(element.GetAttribute("RowSpan")));
+						}
 						FixedFieldLocation location = (FixedFieldLocation)Enum.Parse(typeof(FixedFieldLocation), element.GetAttribute("Fixed"));
 						if (field.IsFixedLocationAllowed(location))
 							field.SetFixedLocation(location);
@@ -223,7 +223,16 @@ namespace Infragistics.Windows.DataPresenter
 							"CellWidth", XmlConvert.ToString(extent.CellWidth), "CellHeight", XmlConvert.ToString(extent.CellHeight),
 							"LabelWidth", XmlConvert.ToString(extent.LabelWidth), "LabelHeight", XmlConvert.ToString(extent.LabelHeight));
 
-					AddElement(layoutElement, "Position", field, "Row", XmlConvert.ToString(field.Row), "Column", XmlConvert.ToString(field.Column), "Fixed", field.FixedLocation.ToString());
+					ItemLayoutInfo position = null;
+
+					if (null != fieldLayout._dragFieldLayoutInfo)
+						fieldLayout._dragFieldLayoutInfo.TryGetValue(field, out position);
+
+					if (null != position)
+						AddElement(layoutElement, "Position", field, "Row", XmlConvert.ToString(position.Row), "Column", XmlConvert.ToString(position.Column),
+							"RowSpan", XmlConvert.ToString(position.RowSpan), "ColumnSpan", XmlConvert.ToString(position.ColumnSpan), "Fixed", field.FixedLocation.ToString());
+					else
+						AddElement(layoutElement, "Position", field, "Fixed", field.FixedLocation.ToString());
 				}
 
 				if (null != fieldLayout.SummaryDefinitionsIfAllocated)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -6,8 +7,9 @@ using Infragistics.Windows.DataPresenter.Events;
 namespace Infragistics.Windows.DataPresenter
 {
 	/// <summary>
-	/// Moves a field by dragging its label: while the mouse moves it keeps the field whose label
-	/// is under the mouse, and on a drop the two fields swap their grid positions.
+	/// Moves a field by dragging its label (started by the LabelPresenter): while the mouse moves
+	/// it keeps the field whose label is under the mouse, and on a drop the two fields swap their
+	/// grid positions.
 	/// </summary>
 	internal class FieldDragManager
 	{
@@ -71,14 +73,30 @@ namespace Infragistics.Windows.DataPresenter
 			if (changingArgs.Cancel)
 				return;
 
-			Field.FieldGridPosition from = _field.GridPosition;
-			Field.FieldGridPosition to = target.GridPosition;
+			// The move is kept as the layout's drag positions (which the template generator places
+			// the fields by, and clearing the position customizations drops): each field shown in
+			// the cell area keeps its slot, and the two fields swap theirs.
+			Dictionary<Field, ItemLayoutInfo> positions = fieldLayout._dragFieldLayoutInfo;
+
+			if (null == positions)
+				fieldLayout._dragFieldLayoutInfo = positions = new Dictionary<Field, ItemLayoutInfo>();
+
+			foreach (Field field in fieldLayout.Fields)
+			{
+				Field.FieldGridPosition pos = field.GridPosition;
+
+				if (field.IsVisibleInCellArea && !positions.ContainsKey(field))
+					positions[field] = new ItemLayoutInfo(pos.Column, pos.Row, pos.ColumnSpan, pos.RowSpan);
+			}
+
+			ItemLayoutInfo from = positions[_field];
+			ItemLayoutInfo to = positions[target];
 			int row = from.Row, column = from.Column;
 
-			_field.Row = to.Row;
-			_field.Column = to.Column;
-			target.Row = row;
-			target.Column = column;
+			from.Row = to.Row;
+			from.Column = to.Column;
+			to.Row = row;
+			to.Column = column;
 
 			fieldLayout.InvalidateGeneratedStyles(true, false);
 

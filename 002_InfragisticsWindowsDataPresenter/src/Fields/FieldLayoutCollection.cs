@@ -32,14 +32,15 @@ namespace Infragistics.Windows.DataPresenter
 		#region Properties
 
 		/// <summary>
-		/// Holds the template records of all the layouts; they belong to no data list.
+		/// Holds the template records of all the layouts; they belong to no data list, but to the
+		/// presenter's root record manager, which their records and sparse array read.
 		/// </summary>
 		internal RecordCollectionBase TemplateDataRecords
 		{
 			get
 			{
 				if (null == _templateDataRecords)
-					_templateDataRecords = new DataRecordCollection(null, null, null, false);
+					_templateDataRecords = new DataRecordCollection(null, _presenter.RecordManager, null, false);
 
 				return _templateDataRecords;
 			}

@@ -73,7 +73,13 @@ namespace Infragistics.Windows.DataPresenter
 			_direction = _direction == ListSortDirection.Ascending ? ListSortDirection.Descending : ListSortDirection.Ascending;
 
 			if (null != _owner && null != _field)
+			{
 				_owner.UpdateSortStatus(_field);
+
+				// the groups of a group-by entry are built in its direction
+				if (_isGroupBy)
+					_owner.OnChanged(_owner.CountOfGroupByFields, true);
+			}
 		}
 
 		private void VerifyNotSealed()

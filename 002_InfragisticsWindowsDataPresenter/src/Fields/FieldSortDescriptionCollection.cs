@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Infragistics.Windows.Controls;
@@ -15,6 +17,7 @@ namespace Infragistics.Windows.DataPresenter
 
 		private FieldLayout _owner;
 		private int _groupByVersion;
+		private FieldSortDescription[] _clearedItems;
 
 		#endregion // Member Variables
 
@@ -136,7 +139,16 @@ namespace Infragistics.Windows.DataPresenter
 
 			int groupByCount = this.CountOfGroupByFields;
 
-			base.ClearItems();
+			_clearedItems = items;
+
+			try
+			{
+				base.ClearItems();
+			}
+			finally
+			{
+				_clearedItems = null;
+			}
 
 			foreach (FieldSortDescription item in items)
 				this.OnItemRemoved(item);
@@ -165,6 +177,18 @@ namespace Infragistics.Windows.DataPresenter
 				this.UpdateSortStatus(item.Field);
 
 			this.OnChanged(groupByCount, item.IsGroupBy);
+		}
+
+		/// <summary>
+		/// The sort status of the fields follows the change before the listeners (e.g. the group-by
+		/// area, which lists the fields by it) hear of it.
+		/// </summary>
+		protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
+		{
+			this.UpdateSortStatus(null != e.OldItems ? e.OldItems : _clearedItems);
+			this.UpdateSortStatus(e.NewItems);
+
+			base.OnCollectionChanged(e);
 		}
 
 		protected override void MoveItem(int oldIndex, int newIndex)
@@ -208,13 +232,27 @@ namespace Infragistics.Windows.DataPresenter
 
 		#region Private Methods
 
-		private void OnChanged(int oldGroupByCount, bool groupByChanged)
+		internal void OnChanged(int oldGroupByCount, bool groupByChanged)
 		{
 			if (groupByChanged)
 				_groupByVersion++;
 
-			if (oldGroupByCount != this.CountOfGroupByFields)
+			// the layout rebuilds its groups on this notification, so it also comes when the
+			// group-by entries change order or direction without changing in number
+			if (groupByChanged || oldGroupByCount != this.CountOfGroupByFields)
 				this.OnPropertyChanged(new PropertyChangedEventArgs("CountOfGroupByFields"));
+		}
+
+		private void UpdateSortStatus(IList items)
+		{
+			if (null == items)
+				return;
+
+			foreach (FieldSortDescription item in items)
+			{
+				if (null != item.Field)
+					this.UpdateSortStatus(item.Field);
+			}
 		}
 
 		private void OnItemRemoved(FieldSortDescription item)

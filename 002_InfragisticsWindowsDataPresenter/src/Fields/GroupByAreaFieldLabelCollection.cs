@@ -46,8 +46,10 @@ namespace Infragistics.Windows.DataPresenter
 		{
 			this.Items.Insert(index, label);
 
+			// a reset, since the area moves a label by removing it unannounced and inserting it
+			// again: an Add would show the label twice to the list bound to the collection
 			if (notify)
-				this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, label, index));
+				this.InternalReset();
 		}
 
 		internal void InternalRemove(GroupByAreaFieldLabel label, bool notify)

@@ -23,6 +23,10 @@ namespace Infragistics.Windows.DataPresenter
 
 		private Record _listenedRecord;
 
+		// the cell being edited: a recycled presenter's DataContext already shows the next record
+		// when its edit mode is ended
+		private Cell _cellInEdit;
+
 		#endregion //Member Variables
 
 		#region Constructor
@@ -187,6 +191,10 @@ namespace Infragistics.Windows.DataPresenter
 
 			this.SetValue(IsInEditModePropertyKey, KnownBoxes.TrueBox);
 			dp.CellValuePresenterInEdit = this;
+			this._cellInEdit = cell;
+
+			// each change typed into the editor dirties the record (an add record gets its data item)
+			DependencyPropertyDescriptor.FromProperty(ValueEditor.ValueProperty, typeof(ValueEditor)).AddValueChanged(editor, this.OnEditorValueChanged);
 
 			dp.RaiseEditModeStarted(new EditModeStartedEventArgs(cell, editor));
 
@@ -208,7 +216,7 @@ namespace Infragistics.Windows.DataPresenter
 			if (!this.IsInEditMode)
 				return true;
 
-			Cell cell = this.Cell;
+			Cell cell = this._cellInEdit ?? this.Cell;
 			ValueEditor editor = this.Editor;
 			DataPresenterBase dp = this.DataPresenter;
 
@@ -223,7 +231,7 @@ namespace Infragistics.Windows.DataPresenter
 			bool accept = ending.AcceptChanges;
 			bool hasValueChanged = accept && editor.HasValueChanged;
 			object newValue = editor.Value;
-			DataRecord record = this.Record;
+			DataRecord record = null != cell ? cell.Record : null;
 
 			// an invalid value keeps the cell in edit mode unless leaving is forced
 			if (!editor.EndEditMode(accept, force))
@@ -234,7 +242,7 @@ namespace Infragistics.Windows.DataPresenter
 				return false;
 			}
 
-			if (hasValueChanged && null != record && !this.Field.SetCellValue(record, newValue, true) && !force)
+			if (hasValueChanged && null != record && !cell.Field.SetCellValue(record, newValue, true) && !force)
 			{
 				// the value was not stored: the cell goes on editing it
 				editor.StartEditMode();
@@ -242,6 +250,8 @@ namespace Infragistics.Windows.DataPresenter
 			}
 
 			this.SetValue(IsInEditModePropertyKey, KnownBoxes.FalseBox);
+			this._cellInEdit = null;
+			DependencyPropertyDescriptor.FromProperty(ValueEditor.ValueProperty, typeof(ValueEditor)).RemoveValueChanged(editor, this.OnEditorValueChanged);
 
 			if (null != dp && dp.CellValuePresenterInEdit == this)
 				dp.CellValuePresenterInEdit = null;
@@ -377,6 +387,22 @@ namespace Infragistics.Windows.DataPresenter
 				this.EndEditMode(true, true);
 
 			this.InitializeRecord();
+		}
+
+		private void OnEditorValueChanged(object sender, EventArgs e)
+		{
+			ValueEditor editor = this.Editor;
+			DataRecord record = this.Record;
+			DataPresenterBase dp = this.DataPresenter;
+
+			if (!this.IsInEditMode || null == editor || !editor.HasValueChanged || null == record || null == dp)
+				return;
+
+			record.OnEditValueChanged();
+
+			// a handler of RecordAdding may have cancelled the edit
+			if (this.IsInEditMode)
+				dp.RaiseCellChanged(new CellChangedEventArgs(this.Cell, editor));
 		}
 
 		private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

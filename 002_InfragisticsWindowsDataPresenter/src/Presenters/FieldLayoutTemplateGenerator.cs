@@ -240,6 +240,10 @@ namespace Infragistics.Windows.DataPresenter
 			{
 				this.GenerateTemplates();
 				this._isGenerated = true;
+
+				// from now on the presenter regenerates templates when the fields change
+				if (null != this._fieldLayout.DataPresenter)
+					this._fieldLayout.DataPresenter.OnFieldLayoutTemplateGeneration();
 			}
 			finally
 			{

@@ -13,6 +13,8 @@ namespace Infragistics.Windows.DataPresenter
 	/// </summary>
 	public class LabelPresenter : DataItemPresenter
 	{
+		private Point _mouseDownPoint;
+
 		#region Constructor
 
 		static LabelPresenter()
@@ -63,10 +65,36 @@ namespace Infragistics.Windows.DataPresenter
 				return;
 
 			field.LastFieldLabelAccessed = this;
+			this._mouseDownPoint = e.GetPosition(this);
 
 			// the action is performed when the button is released over the label
 			if (this.CaptureMouse())
 				e.Handled = true;
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			base.OnMouseMove(e);
+
+			Field field = this.Field;
+			DataPresenterBase dp = this.DataPresenter;
+
+			if (!this.IsMouseCaptured || MouseButtonState.Pressed != e.LeftButton || null == dp ||
+				AllowFieldMoving.No == field.Owner.AllowFieldMovingResolved)
+				return;
+
+			Vector delta = e.GetPosition(this) - this._mouseDownPoint;
+
+			if (System.Math.Abs(delta.X) < SystemParameters.MinimumHorizontalDragDistance &&
+				System.Math.Abs(delta.Y) < SystemParameters.MinimumVerticalDragDistance)
+				return;
+
+			// dragging the label moves its field: the presenter takes the mouse and hands its moves
+			// and the drop to the drag manager (so no click action follows)
+			this.ReleaseMouseCapture();
+
+			if (dp.CaptureMouse())
+				dp._fieldDragManager = new FieldDragManager(field, dp);
 		}
 
 		protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)

@@ -484,6 +484,11 @@ namespace Infragistics.Windows.DataPresenter
 				IGroupByEvaluator evaluator = field != null ? field.GroupByEvaluatorResolved : null;
 				int next = start + 1;
 
+				// with an evaluator the group holds the evaluated value (e.g. the day of a date),
+				// which is what the evaluator matches the records against
+				if (evaluator != null)
+					group.InitializeCommonValue(evaluator.GetGroupByValue(group, first));
+
 				while (next < end && (records[next] == null ||
 					(byLayout ? records[next].FieldLayout == layout : group.DoesRecordMatchGroup(records[next], false, evaluator))))
 					next++;

@@ -656,6 +656,10 @@ namespace Infragistics.Windows.DataPresenter
 				else
 				{
 					group = new GroupByRecord(field, records, record.GetCellValue(field, true));
+
+					if (evaluator != null)
+						group.InitializeCommonValue(evaluator.GetGroupByValue(group, record));
+
 					comparer = new GroupComparer(field);
 
 					while (index < count && comparer.Compare(records[index], group) <= 0)

@@ -121,6 +121,15 @@ namespace Infragistics.Windows.DataPresenter
 		#region Base class overrides
 
 		/// <summary>
+		/// The data presenter's commands handle the navigation keys, so the ScrollViewer of the
+		/// template leaves them alone.
+		/// </summary>
+		protected override bool HandlesScrolling
+		{
+			get { return true; }
+		}
+
+		/// <summary>
 		/// Returns true for an item that is its own container.
 		/// </summary>
 		protected override bool IsItemItsOwnContainerOverride(object item)
