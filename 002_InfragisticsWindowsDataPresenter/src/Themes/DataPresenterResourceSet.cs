@@ -65,8 +65,7 @@ namespace Infragistics.Windows.Themes
 		/// </summary>
 		public DataPresenterGeneric()
 		{
-			string assembly = typeof(DataPresenterGeneric).Assembly.GetName().Name;
-			this.Source = new Uri("pack://application:,,,/" + assembly + ";component/Themes/Generic.xaml", UriKind.Absolute);
+			this.Source = PrimitivesGeneric.GetGenericSource(typeof(DataPresenterGeneric));
 		}
 
 		/// <summary>Returns the shared instance.</summary>

@@ -21,8 +21,17 @@ namespace Infragistics.Windows.Themes
 		/// </summary>
 		public PrimitivesGeneric()
 		{
-			string assembly = typeof(PrimitivesGeneric).Assembly.GetName().Name;
-			this.Source = new Uri("pack://application:,,,/" + assembly + ";component/Themes/Generic.xaml", UriKind.Absolute);
+			this.Source = GetGenericSource(typeof(PrimitivesGeneric));
+		}
+
+		/// <summary>
+		/// Returns the address of the default styles (Themes/Generic.xaml) of the library that
+		/// holds <paramref name="typeInAssembly"/>.
+		/// </summary>
+		internal static Uri GetGenericSource(Type typeInAssembly)
+		{
+			string assembly = typeInAssembly.Assembly.GetName().Name;
+			return new Uri("pack://application:,,,/" + assembly + ";component/Themes/Generic.xaml", UriKind.Absolute);
 		}
 
 		/// <summary>Returns the shared instance.</summary>

@@ -11,13 +11,6 @@ namespace Infragistics.Windows.DockManager
 	/// </summary>
 	public class DockedPaneSplitter : PaneSplitter
 	{
-		#region Member Variables
-
-		private FrameworkElement _pane;
-		private Dock _side;
-
-		#endregion //Member Variables
-
 		#region Constructor
 
 		static DockedPaneSplitter()
@@ -26,10 +19,8 @@ namespace Infragistics.Windows.DockManager
 		}
 
 		internal DockedPaneSplitter(FrameworkElement pane, Dock side)
+			: base(pane, side)
 		{
-			this._pane = pane;
-			this._side = side;
-			this.SetOrientation(side);
 			DockPanel.SetDock(this, side);
 		}
 
@@ -46,13 +37,6 @@ namespace Infragistics.Windows.DockManager
 			return new DockedPaneSplitterAutomationPeer(this);
 		}
 		#endregion //OnCreateAutomationPeer
-
-		#region ProcessDelta
-		internal override void ProcessDelta(double delta)
-		{
-			ResizeElement(this._pane, this._side, delta);
-		}
-		#endregion //ProcessDelta
 
 		#endregion //Base Class Overrides
 	}

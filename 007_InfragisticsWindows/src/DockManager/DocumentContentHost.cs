@@ -140,25 +140,7 @@ namespace Infragistics.Windows.DockManager
 		#region OnPanesChanged
 		private void OnPanesChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			for (int i = this._children.Count - 1; i >= 0; i--)
-			{
-				SplitPane child = this._children[i];
-
-				if (!this._panes.Contains(child))
-				{
-					this._children.RemoveAt(i);
-					this.RemoveLogicalChild(child);
-				}
-			}
-
-			foreach (SplitPane pane in this._panes)
-			{
-				if (!this._children.Contains(pane))
-				{
-					this._children.Add(pane);
-					this.AddLogicalChild(pane);
-				}
-			}
+			DockManagerUtilities.SynchronizeChildren(this._panes, this._children, this.RemoveLogicalChild, this.AddLogicalChild);
 		}
 		#endregion //OnPanesChanged
 
@@ -174,14 +156,12 @@ namespace Infragistics.Windows.DockManager
 		bool IPaneContainer.CanBeRemoved
 		{
 			// an empty host may go, but the manager keeps its content (it refuses to remove it)
-			get { return this._panes.Count == 0 && !DockManagerUtilities.ShouldPreventPaneRemoval(this); }
+			get { return DockManagerUtilities.CanBeRemoved(this, this._panes); }
 		}
 
 		bool IPaneContainer.RemovePane(object pane)
 		{
-			SplitPane splitPane = pane as SplitPane;
-
-			return splitPane != null && this._panes.Remove(splitPane);
+			return DockManagerUtilities.RemovePane(this._panes, pane);
 		}
 
 		#endregion //IPaneContainer Members

@@ -10,6 +10,15 @@ namespace Infragistics.Windows.DockManager
 	/// </summary>
 	public abstract class PaneSplitter : Thumb
 	{
+		#region Member Variables
+
+		// a splitter on the inner edge of an element that lies on a side of the splitter's parent:
+		// the element it resizes, and that side
+		private FrameworkElement _element;
+		private Dock _side;
+
+		#endregion //Member Variables
+
 		#region Constructor
 
 		static PaneSplitter()
@@ -19,6 +28,17 @@ namespace Infragistics.Windows.DockManager
 
 		internal PaneSplitter()
 		{
+		}
+
+		/// <summary>
+		/// A splitter on the inner edge of <paramref name="element"/>, which lies on the
+		/// <paramref name="side"/> of the splitter's parent; dragging it resizes the element.
+		/// </summary>
+		internal PaneSplitter(FrameworkElement element, Dock side)
+		{
+			this._element = element;
+			this._side = side;
+			this.SetOrientation(side);
 		}
 
 		#endregion //Constructor
@@ -62,9 +82,13 @@ namespace Infragistics.Windows.DockManager
 
 		#region ProcessDelta
 		/// <summary>
-		/// Resizes the panes of the splitter for a drag of <paramref name="delta"/> along its axis.
+		/// Resizes the panes of the splitter for a drag of <paramref name="delta"/> along its axis;
+		/// a splitter on the inner edge of an element resizes that element.
 		/// </summary>
-		internal abstract void ProcessDelta(double delta);
+		internal virtual void ProcessDelta(double delta)
+		{
+			ResizeElement(this._element, this._side, delta);
+		}
 		#endregion //ProcessDelta
 
 		#region ResizeElement

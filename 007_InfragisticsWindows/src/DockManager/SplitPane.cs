@@ -463,14 +463,12 @@ namespace Infragistics.Windows.DockManager
 
 		bool IPaneContainer.CanBeRemoved
 		{
-			get { return this._panes.Count == 0 && !DockManagerUtilities.ShouldPreventPaneRemoval(this); }
+			get { return DockManagerUtilities.CanBeRemoved(this, this._panes); }
 		}
 
 		bool IPaneContainer.RemovePane(object pane)
 		{
-			FrameworkElement element = pane as FrameworkElement;
-
-			return element != null && this._panes.Remove(element);
+			return DockManagerUtilities.RemovePane(this._panes, pane);
 		}
 
 		#endregion //IPaneContainer Members
@@ -489,40 +487,12 @@ namespace Infragistics.Windows.DockManager
 
 		void IContentPaneContainer.RemoveContentPane(ContentPane pane, bool replaceWithPlaceholder)
 		{
-			int index = this._panes.IndexOf(pane);
-
-			if (index < 0)
-				return;
-
-			if (replaceWithPlaceholder)
-			{
-				ContentPanePlaceholder placeholder = new ContentPanePlaceholder(pane);
-				this._panes[index] = placeholder;
-				pane.PlacementInfo.AddPlaceholder(placeholder);
-			}
-			else
-			{
-				this._panes.RemoveAt(index);
-			}
+			DockManagerUtilities.RemoveContentPane(this._panes, pane, replaceWithPlaceholder);
 		}
 
 		void IContentPaneContainer.InsertContentPane(int? newIndex, ContentPane pane)
 		{
-			ContentPanePlaceholder placeholder = pane.PlacementInfo.GetPlaceholder(this);
-			int index;
-
-			if (newIndex != null)
-				index = newIndex.Value;
-			else if (placeholder != null)
-				index = this._panes.IndexOf(placeholder);
-			else
-				index = this._panes.Count;
-
-			this._panes.Insert(index, pane);
-
-			// the pane is back in a place it left
-			if (placeholder != null)
-				pane.PlacementInfo.ReplacePlaceholder(placeholder);
+			DockManagerUtilities.InsertContentPane(this._panes, this, newIndex, pane);
 		}
 
 		#endregion //IContentPaneContainer Members

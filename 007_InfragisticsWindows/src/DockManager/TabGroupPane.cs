@@ -181,7 +181,7 @@ namespace Infragistics.Windows.DockManager
 
 		bool IPaneContainer.CanBeRemoved
 		{
-			get { return this.Items.Count == 0 && !DockManagerUtilities.ShouldPreventPaneRemoval(this); }
+			get { return DockManagerUtilities.CanBeRemoved(this, this.Items); }
 		}
 
 		bool IPaneContainer.RemovePane(object pane)
@@ -211,40 +211,12 @@ namespace Infragistics.Windows.DockManager
 
 		void IContentPaneContainer.RemoveContentPane(ContentPane pane, bool replaceWithPlaceholder)
 		{
-			int index = this.Items.IndexOf(pane);
-
-			if (index < 0)
-				return;
-
-			if (replaceWithPlaceholder)
-			{
-				ContentPanePlaceholder placeholder = new ContentPanePlaceholder(pane);
-				this.Items[index] = placeholder;
-				pane.PlacementInfo.AddPlaceholder(placeholder);
-			}
-			else
-			{
-				this.Items.RemoveAt(index);
-			}
+			DockManagerUtilities.RemoveContentPane(this.Items, pane, replaceWithPlaceholder);
 		}
 
 		void IContentPaneContainer.InsertContentPane(int? newIndex, ContentPane pane)
 		{
-			ContentPanePlaceholder placeholder = pane.PlacementInfo.GetPlaceholder(this);
-			int index;
-
-			if (newIndex != null)
-				index = newIndex.Value;
-			else if (placeholder != null)
-				index = this.Items.IndexOf(placeholder);
-			else
-				index = this.Items.Count;
-
-			this.Items.Insert(index, pane);
-
-			// the pane is back in a place it left
-			if (placeholder != null)
-				pane.PlacementInfo.ReplacePlaceholder(placeholder);
+			DockManagerUtilities.InsertContentPane(this.Items, this, newIndex, pane);
 		}
 
 		#endregion //IContentPaneContainer Members

@@ -643,25 +643,7 @@ namespace Infragistics.Windows.DockManager
 		#region OnPanesChanged
 		private void OnPanesChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			for (int i = this._attachedPanes.Count - 1; i >= 0; i--)
-			{
-				SplitPane splitPane = this._attachedPanes[i];
-
-				if (!this._panes.Contains(splitPane))
-				{
-					this._attachedPanes.RemoveAt(i);
-					this.DetachPane(splitPane);
-				}
-			}
-
-			foreach (SplitPane splitPane in this._panes)
-			{
-				if (!this._attachedPanes.Contains(splitPane))
-				{
-					this._attachedPanes.Add(splitPane);
-					this.AttachPane(splitPane);
-				}
-			}
+			DockManagerUtilities.SynchronizeChildren(this._panes, this._attachedPanes, this.DetachPane, this.AttachPane);
 
 			this.ArrangeDockedPanes();
 			this.RefreshContainerPanes();
@@ -738,7 +720,7 @@ namespace Infragistics.Windows.DockManager
 
 		bool IPaneContainer.CanBeRemoved
 		{
-			get { return this._containerPanes.Count == 0 && !DockManagerUtilities.ShouldPreventPaneRemoval(this); }
+			get { return DockManagerUtilities.CanBeRemoved(this, this._containerPanes); }
 		}
 
 		bool IPaneContainer.RemovePane(object pane)
@@ -756,7 +738,7 @@ namespace Infragistics.Windows.DockManager
 				}
 			}
 
-			return splitPane != null && this._panes.Remove(splitPane);
+			return DockManagerUtilities.RemovePane(this._panes, splitPane);
 		}
 
 		#endregion //IPaneContainer Members
