@@ -51,6 +51,8 @@ namespace FxVideoEncoder
     {
         private int PID_p;
         private int Monitoring = 0;
+        // Set once the converter's error stream has been read to its end.
+        private readonly ManualResetEvent ConsoleRead = new ManualResetEvent(false);
         public int PID { get { return PID_p; } set { PID_p = value; } }
         private EncoderOutput CurrentEncoderOutput;
         private bool eventhandled = false;
@@ -184,7 +186,7 @@ namespace FxVideoEncoder
                 try
                 {
                     EncoderProgressEventArgs progressEvent;
-                    while (!p.HasExited)
+                    while (!p.StandardError.EndOfStream)
                     {
                         try
                         {
@@ -254,6 +256,10 @@ namespace FxVideoEncoder
                     Trace.WriteLine(ex);
                     throw ex;
                 }
+                finally
+                {
+                    ConsoleRead.Set();
+                }
             });
         }
 
@@ -267,10 +273,12 @@ namespace FxVideoEncoder
 
         /// <summary>
         /// Fires once when the process ends, always reporting 100 percent in the Completed phase.
-        /// It does this whether the conversion succeeded or not.
+        /// It does this whether the conversion succeeded or not, once the converter's console has
+        /// been read, so that the media details are all set by then.
         /// </summary>
         void p_Exited(object sender, EventArgs e)
         {
+            ConsoleRead.WaitOne();
             EncoderProgressEventArgs progressEvent;
             double percentComplete = 100;
             progressEvent = new EncoderProgressEventArgs(percentComplete, "Encoder in progress", EncoderProgressPhase.Completed, PID_p);

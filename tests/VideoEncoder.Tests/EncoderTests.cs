@@ -13,6 +13,7 @@ public class ClipFixture : IDisposable
 {
     public readonly string Folder = Path.Combine(Path.GetTempPath(), "encoder-tests-" + Guid.NewGuid().ToString("N"));
     public readonly string Clip;
+    public readonly string ShortClip;
 
     public ClipFixture()
     {
@@ -23,12 +24,20 @@ public class ClipFixture : IDisposable
             AppDomain.CurrentDomain.ExecuteAssembly(typeof(ClipFixture).Assembly.Location);
         }
         Directory.CreateDirectory(Folder);
-        Clip = Path.Combine(Folder, "clip.avi");
+        Clip = MakeClip("clip.avi", 10);
+        // A clip so short that the converter may exit before its console has been read.
+        ShortClip = MakeClip("short.avi", 1);
+    }
+
+    private string MakeClip(string name, int seconds)
+    {
+        string path = Path.Combine(Folder, name);
         using (var ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg",
-            "-v error -y -f lavfi -i testsrc=duration=10:size=320x240:rate=25 \"" + Clip + "\"") { UseShellExecute = false }))
+            "-v error -y -f lavfi -i testsrc=duration=" + seconds + ":size=320x240:rate=25 \"" + path + "\"") { UseShellExecute = false }))
         {
             ffmpeg.WaitForExit();
         }
+        return path;
     }
 
     public void Dispose()
@@ -41,16 +50,16 @@ public class ClipFixture : IDisposable
     }
 }
 
-public class EncoderTests : IClassFixture<ClipFixture>
+public abstract class EncoderTestsBase : IClassFixture<ClipFixture>
 {
-    private readonly ClipFixture clip;
+    protected readonly ClipFixture clip;
 
-    public EncoderTests(ClipFixture clip)
+    protected EncoderTestsBase(ClipFixture clip)
     {
         this.clip = clip;
     }
 
-    private EncoderOutput Encode(EncoderInput input, List<EncoderProgressEventArgs> events = null)
+    protected EncoderOutput Encode(EncoderInput input, List<EncoderProgressEventArgs> events = null)
     {
         var completed = new ManualResetEvent(false);
         var encoder = new Encoder();
@@ -65,15 +74,22 @@ public class EncoderTests : IClassFixture<ClipFixture>
                 completed.Set();
             }
         };
-        input.InputFilePath = clip.Clip;
+        input.InputFilePath = input.InputFilePath ?? clip.Clip;
         EncoderOutput output = encoder.Encode(input);
         Assert.True(completed.WaitOne(TimeSpan.FromSeconds(60)), "the converter did not complete");
         return output;
     }
 
-    private string NewWorkFolder()
+    protected string NewWorkFolder()
     {
         return Path.Combine(clip.Folder, Guid.NewGuid().ToString("N"), "work");
+    }
+}
+
+public class EncoderTests : EncoderTestsBase
+{
+    public EncoderTests(ClipFixture clip) : base(clip)
+    {
     }
 
     [Fact]
@@ -127,19 +143,6 @@ public class EncoderTests : IClassFixture<ClipFixture>
     }
 
     [Fact]
-    public void MediaDetailsComeFromTheConvertersConsoleAndTheInputDurationStandsInForAMissingRequest()
-    {
-        EncoderOutput output = Encode(new EncoderInput { WorkFolder = NewWorkFolder(), OutputContentType = "mpeg-2" });
-
-        Assert.Equal(TimeSpan.FromSeconds(10), output.InputMedia.Duration);
-        Assert.Equal(new Size(320, 240), output.InputMedia.Dimensions);
-        Assert.Equal(25, output.InputMedia.FramesPerSecond);
-        Assert.Equal(new Size(320, 240), output.OutputMedia.Dimensions);
-        Assert.Equal(25, output.OutputMedia.FramesPerSecond);
-        Assert.Equal(TimeSpan.FromSeconds(10), output.OutputMedia.Duration);
-    }
-
-    [Fact]
     public void CalculateOutputSizeFitsTheAspectIntoDimensionsAndNeverEnlarges()
     {
         var input = new EncoderInput { Dimensions = new Size(640, 480) };
@@ -173,5 +176,26 @@ public class EncoderTests : IClassFixture<ClipFixture>
         };
         Assert.Equal("-i \"in.avi\" -y  -ab 64 -b 300 -r 12 -t 90 -vcodec xvid ", new FxVideoOptions(input).GetOptions());
         Assert.Equal("avi", input.OutputContentType);
+    }
+}
+
+// In a class of its own, so that it runs from the start of the test run, beside the others.
+public class EncoderMediaDetailsTests : EncoderTestsBase
+{
+    public EncoderMediaDetailsTests(ClipFixture clip) : base(clip)
+    {
+    }
+
+    [Fact]
+    public void MediaDetailsComeFromTheConvertersConsoleAndTheInputDurationStandsInForAMissingRequest()
+    {
+        EncoderOutput output = Encode(new EncoderInput { InputFilePath = clip.ShortClip, WorkFolder = NewWorkFolder(), OutputContentType = "mpeg-1" });
+
+        Assert.Equal(TimeSpan.FromSeconds(1), output.InputMedia.Duration);
+        Assert.Equal(new Size(320, 240), output.InputMedia.Dimensions);
+        Assert.Equal(25, output.InputMedia.FramesPerSecond);
+        Assert.Equal(new Size(320, 240), output.OutputMedia.Dimensions);
+        Assert.Equal(25, output.OutputMedia.FramesPerSecond);
+        Assert.Equal(TimeSpan.FromSeconds(1), output.OutputMedia.Duration);
     }
 }
