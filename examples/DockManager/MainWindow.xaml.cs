@@ -18,5 +18,15 @@ namespace DockManagerExample
 			if (tabGroup != null)
 				this.dockManager.ToggleDockedState(tabGroup);
 		}
+
+		private void OnTogglePinned(object sender, RoutedEventArgs e)
+		{
+			this.outputPane.IsPinned = !this.outputPane.IsPinned;
+		}
+
+		private void OnShowFind(object sender, RoutedEventArgs e)
+		{
+			this.findPane.Visibility = Visibility.Visible;
+		}
 	}
 }

@@ -262,10 +262,25 @@ namespace Infragistics.Windows.Controls
 			host.Content = null;
 
 			if (this._host == host)
+			{
 				this._host = null;
+				this.OnClosed();
+			}
 		}
 
 		#endregion //OnHostClosed
+
+		#region OnClosed
+
+		/// <summary>
+		/// Called when the hosting window was closed, also by the user, once the tool window has let
+		/// go of it.
+		/// </summary>
+		protected virtual void OnClosed()
+		{
+		}
+
+		#endregion //OnClosed
 
 		#region OnVisibilityChanged
 

@@ -3,6 +3,8 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Infragistics.Windows.Automation.Peers.DockManager;
+using Infragistics.Windows.DockManager.Dragging;
+using Infragistics.Windows.Helpers;
 
 namespace Infragistics.Windows.DockManager
 {
@@ -51,9 +53,68 @@ namespace Infragistics.Windows.DockManager
 		}
 		#endregion //OnCreateAutomationPeer
 
+		#region OnMouseLeftButtonDown
+		/// <summary>
+		/// A press on the header may begin a drag of the pane.
+		/// </summary>
+		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+		{
+			base.OnMouseLeftButtonDown(e);
+
+			FrameworkElement header = this.GetTemplateChild("PART_Header") as FrameworkElement;
+
+			if (!e.Handled && header != null && Utilities.IsDescendantOf(header, e.OriginalSource as DependencyObject))
+				PaneDragManager.Start(this, this, e);
+		}
+		#endregion //OnMouseLeftButtonDown
+
 		#endregion //Base Class Overrides
 
 		#region Properties
+
+		#region IsPinned
+
+		/// <summary>
+		/// Identifies the <see cref="IsPinned"/> dependency property
+		/// </summary>
+		public static readonly DependencyProperty IsPinnedProperty = DependencyProperty.Register("IsPinned",
+			typeof(bool), typeof(ContentPane), new FrameworkPropertyMetadata(KnownBoxes.TrueBox,
+				new PropertyChangedCallback(OnIsPinnedChanged), new CoerceValueCallback(CoerceIsPinned)));
+
+		private static object CoerceIsPinned(DependencyObject d, object newValue)
+		{
+			// only a docked pane is unpinned
+			PaneLocation location = XamDockManager.GetPaneLocation(d);
+
+			return location == PaneLocation.Unpinned || DockManagerUtilities.IsDocked(location) ? newValue : KnownBoxes.TrueBox;
+		}
+
+		private static void OnIsPinnedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			ContentPane pane = (ContentPane)d;
+			XamDockManager manager = XamDockManager.GetDockManager(pane);
+
+			if (manager == null)
+				return;
+
+			if ((bool)e.NewValue)
+				manager.PinPane(pane);
+			else
+				manager.UnpinPane(pane);
+		}
+
+		/// <summary>
+		/// True (the default) while the pane is where it was docked; false while it is unpinned: a tab
+		/// on the side of the manager it was docked on, that slides the pane out in a flyout. Only a
+		/// docked pane is unpinned. The pin button in the pane's header sets it.
+		/// </summary>
+		public bool IsPinned
+		{
+			get { return (bool)this.GetValue(ContentPane.IsPinnedProperty); }
+			set { this.SetValue(ContentPane.IsPinnedProperty, value); }
+		}
+
+		#endregion //IsPinned
 
 		#region LastFloatingSize
 		/// <summary>

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
+using System.Windows.Data;
 using Infragistics.Windows.Automation.Peers.DockManager;
 
 namespace Infragistics.Windows.DockManager
@@ -22,6 +23,9 @@ namespace Infragistics.Windows.DockManager
 			: base(pane, side)
 		{
 			DockPanel.SetDock(this, side);
+
+			// shown while its pane is
+			this.SetBinding(UIElement.VisibilityProperty, new Binding("Visibility") { Source = pane });
 		}
 
 		#endregion //Constructor

@@ -1,7 +1,9 @@
 using System.Collections;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Threading;
 using Infragistics.Windows.Controls;
+using Infragistics.Windows.DockManager.Dragging;
 using Infragistics.Windows.Helpers;
 
 namespace Infragistics.Windows.DockManager
@@ -9,7 +11,8 @@ namespace Infragistics.Windows.DockManager
 	/// <summary>
 	/// The floating window of the <see cref="XamDockManager"/>: holds a root <see cref="SplitPane"/>
 	/// and is shown while that split pane is. It draws its own frame with a caption bar: dragging
-	/// the caption moves the window, double-clicking it docks the panes again.
+	/// the caption drags the panes to dock them elsewhere, double-clicking it docks
+	/// the panes again.
 	/// </summary>
 	public class PaneToolWindow : ToolWindow, IPaneContainer
 	{
@@ -31,7 +34,7 @@ namespace Infragistics.Windows.DockManager
 
 		#region OnMouseLeftButtonDown
 		/// <summary>
-		/// A press on the caption moves the window; a double-click on it docks the panes again.
+		/// A press on the caption begins a drag of the panes; a double-click on it docks them again.
 		/// </summary>
 		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
 		{
@@ -58,7 +61,12 @@ namespace Infragistics.Windows.DockManager
 			{
 				Window host = LogicalTreeHelper.GetParent(this) as Window;
 
-				if (host != null)
+				// the panes of a window that may dock are dragged; one that only floats is moved
+				if (PaneDragManager.Start(content, this, e))
+				{
+					e.Handled = true;
+				}
+				else if (host != null)
 				{
 					host.DragMove();
 					e.Handled = true;
@@ -66,6 +74,23 @@ namespace Infragistics.Windows.DockManager
 			}
 		}
 		#endregion //OnMouseLeftButtonDown
+
+		#region OnClosed
+		/// <summary>
+		/// A window the user closed hides its panes, as each pane's own hiding does; showing one of
+		/// them shows the window again.
+		/// </summary>
+		protected override void OnClosed()
+		{
+			FrameworkElement content = this.Content as FrameworkElement;
+
+			if (content == null)
+				return;
+
+			foreach (ContentPane pane in DockManagerUtilities.GetAllPanes(content, PaneFilterFlags.AllVisible))
+				pane.Visibility = Visibility.Collapsed;
+		}
+		#endregion //OnClosed
 
 		#endregion //Base Class Overrides
 
@@ -82,6 +107,12 @@ namespace Infragistics.Windows.DockManager
 			bool isVisible = content != null && content.Visibility == Visibility.Visible;
 
 			this.Visibility = isVisible ? Visibility.Visible : Visibility.Collapsed;
+
+			XamDockManager manager = XamDockManager.GetDockManager(this);
+
+			// a window the user closed opens again once one of its panes is shown
+			if (isVisible && manager != null && LogicalTreeHelper.GetParent(this) == null)
+				this.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new DockManagerUtilities.MethodInvoker(manager.ShowPendingWindows));
 		}
 		#endregion //RefreshToolWindowState
 

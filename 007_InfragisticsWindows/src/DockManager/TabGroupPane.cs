@@ -5,7 +5,9 @@ using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Input;
 using Infragistics.Windows.Automation.Peers.DockManager;
+using Infragistics.Windows.DockManager.Dragging;
 using Infragistics.Windows.Helpers;
 
 namespace Infragistics.Windows.DockManager
@@ -77,6 +79,22 @@ namespace Infragistics.Windows.DockManager
 			this.VerifySelection();
 		}
 		#endregion //OnItemsChanged
+
+		#region OnPreviewMouseLeftButtonDown
+		/// <summary>
+		/// A press on a pane's tab may begin a drag of the pane.
+		/// </summary>
+		protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
+		{
+			base.OnPreviewMouseLeftButtonDown(e);
+
+			TabItem tab = this.ContainerFromElement((DependencyObject)e.OriginalSource) as TabItem;
+			ContentPane pane = tab != null ? this.ItemContainerGenerator.ItemFromContainer(tab) as ContentPane : null;
+
+			if (pane != null)
+				PaneDragManager.Start(pane, tab, e);
+		}
+		#endregion //OnPreviewMouseLeftButtonDown
 
 		#region OnSelectionChanged
 		/// <summary>

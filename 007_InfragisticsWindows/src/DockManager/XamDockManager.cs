@@ -24,8 +24,10 @@ namespace Infragistics.Windows.DockManager
 	/// <remarks>
 	/// <para class="body">Panes, tab groups and split panes move between docked and floating with
 	/// <see cref="ToggleDockedState"/>, and to a side with <see cref="DockPane"/>; where a pane leaves
-	/// a place it may go back to, a <see cref="ContentPanePlaceholder"/> keeps that place.
-	/// Ctrl+F6 and Ctrl+Shift+F6 activate the next and previous pane.</para>
+	/// a place it may go back to, a <see cref="ContentPanePlaceholder"/> keeps that place. A docked
+	/// pane that is unpinned (<see cref="ContentPane.IsPinned"/>) becomes a tab in the
+	/// <see cref="UnpinnedTabArea"/> on its side. Panes are also docked by dragging them onto the
+	/// docking indicators. Ctrl+F6 and Ctrl+Shift+F6 activate the next and previous pane.</para>
 	/// </remarks>
 	[TemplatePart(Name = "PART_Panel", Type = typeof(DockPanel))]
 	public class XamDockManager : ContentControl, IPaneContainer
@@ -43,6 +45,9 @@ namespace Infragistics.Windows.DockManager
 		private List<object> _containerPanes = new List<object>();
 
 		private DockPanel _panel;
+
+		// the tabs of the unpinned panes on each side, by Dock
+		private UnpinnedTabArea[] _unpinnedAreas = new UnpinnedTabArea[4];
 
 		#endregion //Member Variables
 
@@ -63,6 +68,9 @@ namespace Infragistics.Windows.DockManager
 
 			// the elements within find their manager through the inherited value
 			this.SetValue(DockManagerPropertyKey, this);
+
+			for (int i = 0; i < this._unpinnedAreas.Length; i++)
+				this._unpinnedAreas[i] = new UnpinnedTabArea((Dock)i);
 
 			this.Loaded += new RoutedEventHandler(this.OnLoaded);
 		}
@@ -168,7 +176,23 @@ namespace Infragistics.Windows.DockManager
 		/// <seealso cref="GetInitialLocation"/>
 		/// <seealso cref="SetInitialLocation"/>
 		public static readonly DependencyProperty InitialLocationProperty = DependencyProperty.RegisterAttached("InitialLocation",
-			typeof(InitialPaneLocation), typeof(XamDockManager), new FrameworkPropertyMetadata(InitialPaneLocation.DockedLeft));
+			typeof(InitialPaneLocation), typeof(XamDockManager), new FrameworkPropertyMetadata(InitialPaneLocation.DockedLeft, new PropertyChangedCallback(OnInitialLocationChanged)));
+
+		// the XAML loader adds a split pane to Panes before it sets the pane's attributes: one that
+		// is not shown yet is placed anew by the location it gets
+		private static void OnInitialLocationChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			SplitPane splitPane = d as SplitPane;
+			XamDockManager manager = splitPane != null ? GetDockManager(splitPane) : null;
+
+			if (manager == null || !manager._attachedPanes.Contains(splitPane) || splitPane.IsLoaded)
+				return;
+
+			manager.DetachPane(splitPane);
+			manager.AttachPane(splitPane);
+			manager.ArrangeDockedPanes();
+			manager.RefreshContainerPanes();
+		}
 
 		/// <summary>
 		/// Returns where a split pane of <see cref="Panes"/> is shown when it is added: docked on a
@@ -327,6 +351,55 @@ namespace Infragistics.Windows.DockManager
 		}
 		#endregion //ForceFocus
 
+		#region PinPane
+		/// <summary>
+		/// Puts an unpinned pane back at the docked place it left.
+		/// </summary>
+		internal void PinPane(ContentPane pane)
+		{
+			if (pane.PaneLocation == PaneLocation.Unpinned)
+				this.DockToPlaceholders(pane);
+		}
+		#endregion //PinPane
+
+		#region ShowPendingWindows
+		// opens the floating windows that have no window yet, or whose window the user closed
+		internal void ShowPendingWindows()
+		{
+			if (!this.IsLoaded)
+				return;
+
+			foreach (PaneToolWindow window in new List<PaneToolWindow>(this._toolWindows.Values))
+			{
+				if (LogicalTreeHelper.GetParent(window) != null)
+					continue;
+
+				// the panes of a split pane declared in XAML were added while it was initializing
+				window.RefreshToolWindowState();
+				DockManagerUtilities.ShowToolWindow(window, this, false);
+			}
+		}
+		#endregion //ShowPendingWindows
+
+		#region UnpinPane
+		/// <summary>
+		/// Moves a docked pane into the unpinned tabs on its side; a placeholder keeps its place.
+		/// </summary>
+		internal void UnpinPane(ContentPane pane)
+		{
+			PaneLocation location = pane.PaneLocation;
+
+			if (!DockManagerUtilities.IsDocked(location))
+				return;
+
+			IContentPaneContainer oldContainer = pane.PlacementInfo.CurrentContainer;
+			UnpinnedTabArea area = this._unpinnedAreas[(int)DockManagerUtilities.GetDockedSide(location)];
+
+			DockManagerUtilities.MovePane(pane, area, null, PaneLocation.Unpinned);
+			DockManagerUtilities.RemoveContainerIfNeeded(oldContainer);
+		}
+		#endregion //UnpinPane
+
 		#endregion //Internal Methods
 
 		#region Private Methods
@@ -364,6 +437,10 @@ namespace Infragistics.Windows.DockManager
 
 			int index = 0;
 
+			// the unpinned tabs lie outermost
+			foreach (UnpinnedTabArea area in this._unpinnedAreas)
+				this._panel.Children.Insert(index++, area);
+
 			foreach (SplitPane splitPane in this._panes)
 			{
 				DockedPaneSplitter splitter;
@@ -381,6 +458,9 @@ namespace Infragistics.Windows.DockManager
 		private void AttachPane(SplitPane splitPane)
 		{
 			PaneLocation location = DockManagerUtilities.ToPaneLocation(GetInitialLocation(splitPane));
+
+			// it finds its manager before it is within it
+			splitPane.SetValue(DockManagerPropertyKey, this);
 
 			if (DockManagerUtilities.IsFloating(location))
 			{
@@ -431,6 +511,8 @@ namespace Infragistics.Windows.DockManager
 				splitPane.ClearValue(DockPanel.DockProperty);
 			}
 
+			splitPane.ClearValue(DockManagerPropertyKey);
+
 			PaneToolWindow window;
 
 			if (this._toolWindows.TryGetValue(splitPane, out window))
@@ -446,7 +528,7 @@ namespace Infragistics.Windows.DockManager
 		#endregion //DetachPane
 
 		#region DockToPlaceholders
-		// docks the floating panes: each goes back to the docked place it left; those that were
+		// docks the floating or unpinned panes: each goes back to the docked place it left; those that were
 		// never docked are docked on the left, with the size of the window they float in
 		private void DockToPlaceholders(FrameworkElement pane)
 		{
@@ -588,7 +670,7 @@ namespace Infragistics.Windows.DockManager
 		#endregion //GetContainingPane
 
 		#region GetCurrentContainers
-		private static List<IContentPaneContainer> GetCurrentContainers(List<ContentPane> panes)
+		internal static List<IContentPaneContainer> GetCurrentContainers(List<ContentPane> panes)
 		{
 			List<IContentPaneContainer> containers = new List<IContentPaneContainer>(panes.Count);
 
@@ -601,7 +683,7 @@ namespace Infragistics.Windows.DockManager
 
 		#region GetPanes
 		// the pane itself, or the visible panes within a tab group or split pane
-		private static List<ContentPane> GetPanes(FrameworkElement pane)
+		internal static List<ContentPane> GetPanes(FrameworkElement pane)
 		{
 			ContentPane contentPane = pane as ContentPane;
 
@@ -684,6 +766,9 @@ namespace Infragistics.Windows.DockManager
 			if (this._panel == null)
 				return;
 
+			foreach (UnpinnedTabArea area in this._unpinnedAreas)
+				this._panel.Children.Remove(area);
+
 			foreach (KeyValuePair<SplitPane, DockedPaneSplitter> pair in this._dockedSplitters)
 			{
 				this._panel.Children.Remove(pair.Key);
@@ -691,21 +776,6 @@ namespace Infragistics.Windows.DockManager
 			}
 		}
 		#endregion //RemoveDockedPanesFromPanel
-
-		#region ShowPendingWindows
-		// opens the floating windows that have no window yet
-		private void ShowPendingWindows()
-		{
-			if (!this.IsLoaded)
-				return;
-
-			foreach (PaneToolWindow window in new List<PaneToolWindow>(this._toolWindows.Values))
-			{
-				if (LogicalTreeHelper.GetParent(window) == null)
-					DockManagerUtilities.ShowToolWindow(window, this, false);
-			}
-		}
-		#endregion //ShowPendingWindows
 
 		#endregion //Private Methods
 
