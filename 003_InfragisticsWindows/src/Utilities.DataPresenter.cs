@@ -62,9 +62,10 @@ namespace Infragistics.Windows
 			}
 			catch (Exception e)
 			{
-				// the value has no meaning in the target type
+				// the value has no meaning in the target type (the number converters wrap their
+				// parse error in a plain Exception)
 				if (e is FormatException || e is InvalidCastException || e is OverflowException
-					|| e is NotSupportedException || e is ArgumentException)
+					|| e is NotSupportedException || e is ArgumentException || e.GetType() == typeof(Exception))
 					return null;
 
 				throw;

@@ -15,17 +15,23 @@ namespace Infragistics.Windows.DataPresenter
 	/// The value of one summary over the records of one record collection. It is calculated when
 	/// read, and again after its definition's calculation version goes up.
 	/// </summary>
-	public class SummaryResult : PropertyChangeNotifier
+	public class SummaryResult : PropertyChangeNotifier, IWeakEventListener
 	{
 		private SummaryResultCollection _parent;
 		private SummaryDefinition _definition;
 		private int _calculatedVersion = -1;
+		private bool _isCalculated;
 		private object _value;
 
 		internal SummaryResult(SummaryResultCollection parent, SummaryDefinition definition)
 		{
 			_parent = parent;
 			_definition = definition;
+
+			// a group-by record shows its results in its caption, which no presenter of results
+			// asks again: they are calculated again as soon as their definition says so
+			if (parent.Records.ParentRecord is GroupByRecord)
+				PropertyChangedEventManager.AddListener(definition, this, "CalculationVersion");
 		}
 
 		public SummaryDefinition SummaryDefinition
@@ -90,6 +96,9 @@ namespace Infragistics.Windows.DataPresenter
 
 			_calculatedVersion = _definition.CalculationVersion;
 
+			bool wasCalculated = _isCalculated;
+			_isCalculated = true;
+
 			Field field = this.SourceField;
 			SummaryCalculator calculator = _definition.Calculator;
 			object newValue = null;
@@ -115,6 +124,13 @@ namespace Infragistics.Windows.DataPresenter
 
 			if (null != dp)
 				dp.RaiseSummaryResultChanged(new SummaryResultChangedEventArgs(this));
+
+			// the caption of the group-by record over these records shows the value too (a first
+			// value changes no caption: a caption is built with it)
+			GroupByRecord groupBy = _parent.Records.ParentRecord as GroupByRecord;
+
+			if (null != groupBy && wasCalculated)
+				groupBy.DirtyDescriptionWithSummaries();
 		}
 
 		/// <summary>
@@ -124,6 +140,12 @@ namespace Infragistics.Windows.DataPresenter
 		{
 			_calculatedVersion = -1;
 			this.EnsureCalculated();
+		}
+
+		bool IWeakEventListener.ReceiveWeakEvent(System.Type managerType, object sender, System.EventArgs e)
+		{
+			this.EnsureCalculated();
+			return true;
 		}
 
 		private static void AddValues(IEnumerable records, Field field, bool visibleOnly, List<object> values)

@@ -305,6 +305,10 @@ namespace Infragistics.Windows.DataPresenter
 
 			editor = (ValueEditor)Activator.CreateInstance(type);
 
+			// the editor converts what is typed to the field's type, in the field's culture
+			editor.ValueType = this.Field.EditAsTypeResolved;
+			editor.Culture = this.Field.ConverterCultureResolved;
+
 			DataPresenterBase dp = this.DataPresenter;
 			Style style = null != dp ? dp.InternalEditorStyleSelector.SelectStyle(this, this) : null;
 

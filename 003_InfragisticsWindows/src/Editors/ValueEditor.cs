@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -24,6 +25,15 @@ namespace Infragistics.Windows.Editors
 		private bool _isInEditMode;
 		private object _originalValue;
 
+		// the types a data presenter shows (text, numbers, dates) are edited as text unless another
+		// editor is registered for them
+		static ValueEditor()
+		{
+			foreach (Type type in new Type[] { typeof(string), typeof(sbyte), typeof(byte), typeof(short), typeof(ushort), typeof(int),
+				typeof(uint), typeof(long), typeof(ulong), typeof(float), typeof(double), typeof(decimal), typeof(DateTime) })
+				s_defaultEditors[type] = typeof(XamTextEditor);
+		}
+
 		/// <summary>
 		/// Identifies the <see cref="Value"/> dependency property.
 		/// </summary>
@@ -37,6 +47,25 @@ namespace Infragistics.Windows.Editors
 		{
 			get { return this.GetValue(ValueProperty); }
 			set { this.SetValue(ValueProperty, value); }
+		}
+
+		/// <summary>
+		/// Gets or sets the type of the value edited (for a cell, its field's edit-as type).
+		/// </summary>
+		public Type ValueType { get; set; }
+
+		/// <summary>
+		/// Gets or sets the culture the value is shown and typed in (for a cell, its field's
+		/// converter culture); the current culture if null.
+		/// </summary>
+		public CultureInfo Culture { get; set; }
+
+		/// <summary>
+		/// Returns true between <see cref="StartEditMode"/> and <see cref="EndEditMode"/>.
+		/// </summary>
+		public bool IsInEditMode
+		{
+			get { return this._isInEditMode; }
 		}
 
 		/// <summary>

@@ -72,8 +72,8 @@ namespace Infragistics.Windows.Themes
 	}
 
 	/// <summary>
-	/// The generic theme's resources for the editors. This library defines no editor, so the set
-	/// holds only what is added to it.
+	/// The generic theme's resources for the editors. The editors' default styles are in
+	/// Themes/Generic.xaml, so the set holds only what is added to it.
 	/// </summary>
 	public class EditorsGeneric : ResourceDictionary
 	{
