@@ -83,14 +83,14 @@ namespace Infragistics.Windows.DataPresenter
 				throw new ArgumentNullException("cell");
 
 			if (null == cell.Field ||
-				null == cell.Record ||
+				null == cell.RecordInternal ||
 				null == cell.Field.Owner)
 				throw new ArgumentException(Shared.SR.GetString("LE_ArgumentException_4"));
 
 			if (cell.DataPresenter != this)
 				throw new ArgumentException(Shared.SR.GetString("LE_ArgumentException_5"));
 
-			Record record = cell.Record;
+			Record record = cell.RecordInternal;
 			this.BringRecordIntoView(record);
 
 			// First call UpdateLayout so we can get the datarecordpresenter to show

@@ -93,6 +93,7 @@ namespace Infragistics.Windows.DataPresenter
         private bool                        _reinitializeSizeManagers;
 
         private SummaryDefinitionCollection _summaryDefinitions;
+        private RecordFilterCollection      _recordFilters;
 
         // Stores Column or Row width/height resized with a drag operation when drag resize
         // adjacent columns mode is not enabled.
@@ -689,6 +690,52 @@ namespace Infragistics.Windows.DataPresenter
         }
 
         #endregion // FieldMovingMaxRowsResolved
+
+        #region FilterRecordLocationResolved
+
+        /// <summary>
+        /// The FilterRecordLocation of the layout's settings or, if not set, of the presenter's; OnTop when neither sets it.
+        /// </summary>
+        internal FilterRecordLocation FilterRecordLocationResolved
+        {
+            get
+            {
+                if (null != this._settings && FilterRecordLocation.Default != this._settings.FilterRecordLocation)
+                    return this._settings.FilterRecordLocation;
+
+                FieldLayoutSettings fls = null != this._presenter ? this._presenter.FieldLayoutSettingsIfAllocated : null;
+
+                if (null != fls && FilterRecordLocation.Default != fls.FilterRecordLocation)
+                    return fls.FilterRecordLocation;
+
+                return FilterRecordLocation.OnTop;
+            }
+        }
+
+        #endregion // FilterRecordLocationResolved
+
+        #region FilterUITypeResolved
+
+        /// <summary>
+        /// The FilterUIType of the layout's settings or, if not set, of the presenter's; LabelIcons when neither sets it.
+        /// </summary>
+        internal FilterUIType FilterUITypeResolved
+        {
+            get
+            {
+                if (null != this._settings && FilterUIType.Default != this._settings.FilterUIType)
+                    return this._settings.FilterUIType;
+
+                FieldLayoutSettings fls = null != this._presenter ? this._presenter.FieldLayoutSettingsIfAllocated : null;
+
+                if (null != fls && FilterUIType.Default != fls.FilterUIType)
+                    return fls.FilterUIType;
+
+                return FilterUIType.LabelIcons;
+            }
+        }
+
+        #endregion // FilterUITypeResolved
 
         #region Fields
 
@@ -1733,6 +1780,29 @@ namespace Infragistics.Windows.DataPresenter
            _settings = null;
         }
         #endregion //Settings
+
+        #region RecordFilters
+
+        /// <summary>
+        /// Returns the filter conditions of the fields, set through the cells of the filter record.
+        /// </summary>
+        public RecordFilterCollection RecordFilters
+        {
+            get
+            {
+                if (this._recordFilters == null)
+                    this._recordFilters = new RecordFilterCollection(this);
+
+                return this._recordFilters;
+            }
+        }
+
+        internal RecordFilterCollection RecordFiltersIfAllocated
+        {
+            get { return this._recordFilters; }
+        }
+
+        #endregion //RecordFilters
 
         #region SortedFields
 
@@ -4275,6 +4345,8 @@ namespace Infragistics.Windows.DataPresenter
                     return;
                 case "AddNewRecordLocation":
                 case "AllowAddNew":
+                case "FilterRecordLocation":
+                case "FilterUIType":
                 case "SpecialRecordOrder":
                 case "RecordSeparatorLocation":
                     if (null == fieldLayout)

@@ -35,6 +35,7 @@ namespace Infragistics.Windows.DataPresenter
 		private bool						_selected;
 		private System.WeakReference		_associatedRecordPresenter;
 		private Visibility					_visibility = Visibility.Visible;
+		private bool						_isFilteredOut;
 		private Visibility					_expansionIndicatorVisibilityLastReturned = Visibility.Collapsed;
 		private Nullable<Visibility>		_explicitExpansionIndicatorVisibility;
 
@@ -786,39 +787,45 @@ namespace Infragistics.Windows.DataPresenter
 			set
 			{
 				if (_visibility != value)
-				{
-					// The resolved visibility and the old scroll index are captured before
-					// _visibility changes. The viewable collection needs both to remove or
-					// reinsert the record at its old position.
-					Visibility oldValue = this.VisibilityResolved;
-					ViewableRecordCollection viewableRecords = this.ParentCollection.ViewableRecords;
-					int oldScrollIndex = -1;
-					// A collapsed record has no index in the viewable list, so -1 is passed in
-					// that case.
-					if (viewableRecords != null && oldValue != Visibility.Collapsed)
-						oldScrollIndex = viewableRecords.IndexOf(this);
-
-					_visibility = value;
-
-					FieldLayout layout = this.FieldLayout;
-					// Summaries that are calculated over the filtered, sorted list include only
-					// visible records, so they must be recomputed when visibility changes.
-					if (null != layout && CalculationScope.FilteredSortedList == layout.CalculationScopeResolved)
-						RecordManager.DirtySummaryResults(this, null, null, null);
-
-					if (viewableRecords != null)
-						viewableRecords.OnRecordVisibilityChanged(this, oldValue, oldScrollIndex);
-
-					// Collapsing or showing a record changes its scroll count (see
-					// ScrollCountInternal), so the sparse array must re-total it.
-					this.ParentCollection.SparseArray.NotifyItemScrollCountChanged(this);
-
-					this.RaisePropertyChangedEvent("Visibility");
-					// Both notifications are raised because derived classes may resolve
-					// VisibilityResolved from more than _visibility.
-					this.RaisePropertyChangedEvent("VisibilityResolved");
-				}
+					this.SetVisibility(value, _isFilteredOut);
 			}
+		}
+
+		// Changes the visibility or the filtered out state; the viewable records, the scroll counts
+		// and the summaries follow the resolved visibility.
+		private void SetVisibility(Visibility visibility, bool isFilteredOut)
+		{
+			// The resolved visibility and the old scroll index are captured before
+			// _visibility changes. The viewable collection needs both to remove or
+			// reinsert the record at its old position.
+			Visibility oldValue = this.VisibilityResolved;
+			ViewableRecordCollection viewableRecords = this.ParentCollection.ViewableRecords;
+			int oldScrollIndex = -1;
+			// A collapsed record has no index in the viewable list, so -1 is passed in
+			// that case.
+			if (viewableRecords != null && oldValue != Visibility.Collapsed)
+				oldScrollIndex = viewableRecords.IndexOf(this);
+
+			_visibility = visibility;
+			_isFilteredOut = isFilteredOut;
+
+			FieldLayout layout = this.FieldLayout;
+			// Summaries that are calculated over the filtered, sorted list include only
+			// visible records, so they must be recomputed when visibility changes.
+			if (null != layout && CalculationScope.FilteredSortedList == layout.CalculationScopeResolved)
+				RecordManager.DirtySummaryResults(this, null, null, null);
+
+			if (viewableRecords != null)
+				viewableRecords.OnRecordVisibilityChanged(this, oldValue, oldScrollIndex);
+
+			// Collapsing or showing a record changes its scroll count (see
+			// ScrollCountInternal), so the sparse array must re-total it.
+			this.ParentCollection.SparseArray.NotifyItemScrollCountChanged(this);
+
+			this.RaisePropertyChangedEvent("Visibility");
+			// Both notifications are raised because derived classes may resolve
+			// VisibilityResolved from more than _visibility.
+			this.RaisePropertyChangedEvent("VisibilityResolved");
 		}
 
 		/// <summary>
@@ -828,7 +835,7 @@ namespace Infragistics.Windows.DataPresenter
 		{
 			get
 			{
-				return _visibility;
+				return _isFilteredOut ? Visibility.Collapsed : _visibility;
 			}
 		}
 
@@ -1131,6 +1138,24 @@ namespace Infragistics.Windows.DataPresenter
 		}
 
 		#endregion //IsSelectable	
+
+		#region IsFilteredOut
+
+		/// <summary>
+		/// Whether the record fails the filters of its field layout (a group-by record: whether all of
+		/// its records do); a filtered out record resolves to collapsed.
+		/// </summary>
+		internal bool IsFilteredOut
+		{
+			get { return _isFilteredOut; }
+			set
+			{
+				if (_isFilteredOut != value)
+					this.SetVisibility(_visibility, value);
+			}
+		}
+
+		#endregion //IsFilteredOut
 
         #region IsSpecialRecord
 

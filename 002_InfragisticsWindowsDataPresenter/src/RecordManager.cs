@@ -1664,6 +1664,11 @@ namespace Infragistics.Windows.DataPresenter
                         if ((_hasMultipleFieldLayouts && _dataPresenter.SortRecordsByDataType) || (_fieldLayout.HasGroupBySortFields && _parentRecord == null))
                         {
                             Groups.CreateGroupByRecordsHelper(_sortedRecords.SparseArray.ToArray(typeof(DataRecord)) as DataRecord[]);
+
+                            // the new groups follow the filters of their records
+                            if (null != _fieldLayout.RecordFiltersIfAllocated)
+                                RecordFilterCollection.FilterGroups(Groups);
+
                             Groups.RaiseChangeEvents(true);
 
                             needToVerifyIfGroupsNeedToBeDisplayed = false;

@@ -11,6 +11,17 @@ namespace Infragistics.Windows.DataPresenter
 		No = 2,
 	}
 
+	/// <summary>How the value of a record filter is compared with the value of a cell.</summary>
+	public enum ComparisonOperator
+	{
+		Equals = 0,
+		NotEquals = 1,
+		LessThan = 2,
+		LessThanOrEqualTo = 3,
+		GreaterThan = 4,
+		GreaterThanOrEqualTo = 5,
+	}
+
 	/// <summary>How the filter operator of a field's filter cell is shown.</summary>
 	public enum FilterOperatorVisibility
 	{

@@ -177,6 +177,24 @@ namespace Infragistics.Windows.DataPresenter
 			set { this.SetValue(FieldLayoutSettings.FieldMovingMaxRowsProperty, value); }
 		}
 
+		public static readonly DependencyProperty FilterRecordLocationProperty = DependencyProperty.Register("FilterRecordLocation",
+			typeof(FilterRecordLocation), typeof(FieldLayoutSettings), new FrameworkPropertyMetadata(FilterRecordLocation.Default));
+
+		public FilterRecordLocation FilterRecordLocation
+		{
+			get { return (FilterRecordLocation)this.GetValue(FieldLayoutSettings.FilterRecordLocationProperty); }
+			set { this.SetValue(FieldLayoutSettings.FilterRecordLocationProperty, value); }
+		}
+
+		public static readonly DependencyProperty FilterUITypeProperty = DependencyProperty.Register("FilterUIType",
+			typeof(FilterUIType), typeof(FieldLayoutSettings), new FrameworkPropertyMetadata(FilterUIType.Default));
+
+		public FilterUIType FilterUIType
+		{
+			get { return (FilterUIType)this.GetValue(FieldLayoutSettings.FilterUITypeProperty); }
+			set { this.SetValue(FieldLayoutSettings.FilterUITypeProperty, value); }
+		}
+
 		public static readonly DependencyProperty GroupBySummaryDisplayModeProperty = DependencyProperty.Register("GroupBySummaryDisplayMode",
 			typeof(GroupBySummaryDisplayMode), typeof(FieldLayoutSettings), new FrameworkPropertyMetadata(GroupBySummaryDisplayMode.Default));
 

@@ -130,7 +130,7 @@ namespace Infragistics.Windows.DataPresenter
 		{
 			foreach (Record record in records)
 			{
-				if (visibleOnly && Visibility.Collapsed == record.Visibility)
+				if (visibleOnly && Visibility.Collapsed == record.VisibilityResolved)
 					continue;
 
 				DataRecord dataRecord = record as DataRecord;

@@ -185,6 +185,77 @@ namespace Infragistics.Windows.DataPresenter
 			get { return (bool)this.GetValue(IsOperatorDropDownOpenProperty); }
 			set { this.SetValue(IsOperatorDropDownOpenProperty, KnownBoxes.FromValue(value)); }
 		}
+
+		private static readonly DependencyPropertyKey FilterCellPropertyKey = DependencyProperty.RegisterReadOnly("FilterCell",
+			typeof(FilterCell), typeof(FilterCellValuePresenter), new FrameworkPropertyMetadata(null));
+		public static readonly DependencyProperty FilterCellProperty = FilterCellPropertyKey.DependencyProperty;
+
+		/// <summary>
+		/// The filter cell shown: the template edits its <see cref="Infragistics.Windows.DataPresenter.FilterCell.Value"/>
+		/// and <see cref="Infragistics.Windows.DataPresenter.FilterCell.Operator"/>.
+		/// </summary>
+		public FilterCell FilterCell
+		{
+			get { return (FilterCell)this.GetValue(FilterCellProperty); }
+		}
+
+		/// <summary>
+		/// The operators offered by the drop-down.
+		/// </summary>
+		public static ComparisonOperator[] Operators
+		{
+			get { return (ComparisonOperator[])System.Enum.GetValues(typeof(ComparisonOperator)); }
+		}
+
+		public FilterCellValuePresenter()
+		{
+			this.DataContextChanged += delegate { this.SyncFilterCell(); };
+		}
+
+		internal override void OnFieldChanged(Field oldField, Field newField)
+		{
+			base.OnFieldChanged(oldField, newField);
+
+			this.SyncFilterCell();
+		}
+
+		// Editing a filter makes its record the active record, on which the filter commands act.
+		protected override void OnIsKeyboardFocusWithinChanged(DependencyPropertyChangedEventArgs e)
+		{
+			base.OnIsKeyboardFocusWithinChanged(e);
+
+			if (this.IsKeyboardFocusWithin)
+				this.ActivateRecord();
+		}
+
+		// A click activates the filter record too: a filter cell is not a data cell to activate and select.
+		protected override void OnMouseLeftButtonDown(System.Windows.Input.MouseButtonEventArgs e)
+		{
+			this.ActivateRecord();
+			e.Handled = true;
+		}
+
+		private void ActivateRecord()
+		{
+			FilterCell cell = this.FilterCell;
+			DataPresenterBase dp = this.DataPresenter;
+
+			if (null != cell && null != dp)
+				dp.SetActiveRecord(cell.RecordInternal, false);
+		}
+
+		private void SyncFilterCell()
+		{
+			FilterRecord record = this.DataContext as FilterRecord;
+			Field field = this.Field;
+			FilterCell cell = null != record && null != field && field.Owner == record.FieldLayout ? (FilterCell)record.Cells[field] : null;
+
+			// the cell finds this presenter, e.g. to clear the value shown or to open the drop-down
+			if (null != cell)
+				cell.AssociatedCellValuePresenterInternal = this;
+
+			this.SetValue(FilterCellPropertyKey, cell);
+		}
 	}
 
 	#endregion //FilterCellValuePresenter Class

@@ -185,6 +185,14 @@ namespace Infragistics.Windows.DataPresenter
 		}
 
 		/// <summary>
+		/// The record of the cell, a filter record included (<see cref="Record"/> returns data records only).
+		/// </summary>
+		internal Record RecordInternal
+		{
+			get { return _record; }
+		}
+
+		/// <summary>
 		/// Besides what the data item holds, a cell keeps only whether its value was changed.
 		/// </summary>
 		internal virtual bool HasCloneableSettings

@@ -7,9 +7,35 @@ namespace Infragistics.Windows.DataPresenter
 	public class FilterCell : Cell
 	{
 		private object _value;
+		private ComparisonOperator _operator;
 
 		internal FilterCell(FilterRecord record, Field field) : base(record, field)
 		{
+			// a new filter record (e.g. once the records are grouped) shows the layout's filter
+			RecordFilter filter = field.Owner.RecordFilters.GetFilter(field);
+
+			if (null != filter)
+			{
+				_value = filter.Value;
+				_operator = filter.Operator;
+			}
+		}
+
+		/// <summary>
+		/// Returns or sets how the criterion is compared with the values of the field's cells.
+		/// </summary>
+		public ComparisonOperator Operator
+		{
+			get { return _operator; }
+			set
+			{
+				if (_operator == value)
+					return;
+
+				_operator = value;
+				this.ApplyFilter();
+				this.RaisePropertyChangedEvent("Operator");
+			}
 		}
 
 		/// <summary>
@@ -29,6 +55,12 @@ namespace Infragistics.Windows.DataPresenter
 			this.SetValue(null, raiseEvents);
 		}
 
+		// The criterion with the operator becomes the field's filter condition on the layout.
+		private void ApplyFilter()
+		{
+			this.Field.Owner.RecordFilters.SetFilter(this.Field, _operator, _value, this.RecordInternal.RecordManager);
+		}
+
 		private void SetValue(object value, bool raiseEvents)
 		{
 			if (object.Equals(_value, value))
@@ -37,6 +69,8 @@ namespace Infragistics.Windows.DataPresenter
 			object oldValue = _value;
 
 			_value = value;
+
+			this.ApplyFilter();
 
 			if (!raiseEvents)
 				return;

@@ -24,6 +24,11 @@ namespace Infragistics.Windows.DataPresenter
 			get { return false; }
 		}
 
+		internal override bool IsSpecialRecord
+		{
+			get { return true; }
+		}
+
 		/// <summary>
 		/// Returns <see cref="Infragistics.Windows.DataPresenter.RecordType.FilterRecord"/>.
 		/// </summary>

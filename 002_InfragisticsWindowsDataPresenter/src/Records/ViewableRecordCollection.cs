@@ -11,8 +11,8 @@ namespace Infragistics.Windows.DataPresenter
 {
 	/// <summary>
 	/// The records of a <see cref="RecordCollectionBase"/> that are displayed: the records that are not
-	/// collapsed, with the fixed records at the ends, plus the special records (the add record and the
-	/// summary record). Each special record takes one scroll position.
+	/// collapsed, with the fixed records at the ends, plus the special records (the add record, the
+	/// summary record and the filter record). Each special record takes one scroll position.
 	/// </summary>
 	/// <remarks>
 	/// <p class="body">The order is: fixed special records on top, fixed records on top, special records on top,
@@ -30,6 +30,7 @@ namespace Infragistics.Windows.DataPresenter
 		private bool					_specialRecordsDirty = true;
 		private DataRecord				_addRecord;
 		private SummaryRecord			_summaryRecord;
+		private FilterRecord			_filterRecord;
 		private List<DataRecord>		_recordsInsertedAtTop;
 		private RecordListControl		_lastRecordList;
 		private int						_lastScrollCount = -1;
@@ -828,6 +829,34 @@ namespace Infragistics.Windows.DataPresenter
 
 				if (_summaryRecord.VisibilityResolved != Visibility.Collapsed)
 					_specialRecordsOnBottom.Add(_summaryRecord);
+			}
+
+			// the filter record of a level of records, where the layout's settings put it (above an
+			// add record on the same side)
+			if (layout != null && layout.FilterUITypeResolved == FilterUIType.FilterRecord &&
+				!(_records.ParentRecord is GroupByRecord) && _records.RecordsType != RecordType.ExpandableFieldRecord &&
+				_records.SparseArray is MainRecordSparseArray)
+			{
+				if (_filterRecord == null || _filterRecord.FieldLayout != layout)
+					_filterRecord = new FilterRecord(layout, _records);
+
+				switch (layout.FilterRecordLocationResolved)
+				{
+					case FilterRecordLocation.OnTopFixed:
+						_filterRecord.FixedRecordLocationOverride = FixedRecordLocation.Top;
+						_fixedSpecialRecordsOnTop.Insert(0, _filterRecord);
+						break;
+					case FilterRecordLocation.OnBottomFixed:
+						_filterRecord.FixedRecordLocationOverride = FixedRecordLocation.Bottom;
+						_fixedSpecialRecordsOnBottom.Insert(0, _filterRecord);
+						break;
+					case FilterRecordLocation.OnBottom:
+						_specialRecordsOnBottom.Insert(0, _filterRecord);
+						break;
+					default:
+						_specialRecordsOnTop.Insert(0, _filterRecord);
+						break;
+				}
 			}
 		}
 
