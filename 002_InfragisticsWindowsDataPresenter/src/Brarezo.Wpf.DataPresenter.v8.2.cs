@@ -154,6 +154,7 @@ namespace Infragistics.Windows.DataPresenter {
 
 		// Fields
 		private Infragistics.Windows.Resizing.ResizeController _resizeController;
+		private Infragistics.Windows.Selection.SelectionController _selectionController;
 		private DataPresenterBase.SelectedItemHolder _selectedItems;
 		private System.Windows.Controls.Grid _contentSiteGrid;
 		private System.Windows.Controls.Grid _dataAreaGrid;

@@ -64,6 +64,9 @@ namespace Infragistics.Windows.DataPresenter
             // Unloaded is hooked per instance in the constructor, so every presenter gets
             // OnUnloaded without any caller having to subscribe.
             this.Unloaded += new RoutedEventHandler(this.OnUnloaded);
+
+			// follows the mouse over the records and cells, to select by dragging
+			this._selectionController = new SelectionController(this);
 		} 
 
 		#endregion // Constructor

@@ -1019,6 +1019,29 @@ namespace Infragistics.Windows.DataPresenter
 			}
 		}
 
+		/// <summary>
+		/// A field label dragged from a header and dropped at the point (in this area's
+		/// coordinates): dropped on the grouped labels, it is handled as a drop of the field's
+		/// available label at the end of the grouped list, so the field is grouped by the same
+		/// steps (and events) as a drag within this area.
+		/// </summary>
+		internal void OnFieldLabelDropped(Field field, Point point)
+		{
+			if (this.AvailableFieldLabels == null || _groupedFieldLabelsArea == null || _availableFieldLabelsArea == null)
+				return;
+
+			foreach (GroupByAreaFieldLabel label in this.AvailableFieldLabels)
+			{
+				if (label.Field == field)
+				{
+					this.SetDragPositionFlags(point);
+					_currentFieldLabelDragElementInsertAtIndex = this.GroupedFieldLabels.Count;
+					this.OnGroupByAreaFieldLabelDragCompleted(label, new DragCompletedEventArgs(0, 0, false));
+					return;
+				}
+			}
+		}
+
 		private void OnGroupByAreaFieldLabelDragDelta(object sender, DragDeltaEventArgs e)
 		{
 			GroupByAreaFieldLabel groupByAreaFieldLabel = sender as GroupByAreaFieldLabel;

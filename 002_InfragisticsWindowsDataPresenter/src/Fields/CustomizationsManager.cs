@@ -269,7 +269,7 @@ namespace Infragistics.Windows.DataPresenter
 
 		private static SummaryCalculator GetCalculator(string name)
 		{
-			foreach (SummaryCalculator calculator in new SummaryCalculator[] { SummaryCalculator.Average, SummaryCalculator.Count, SummaryCalculator.Maximum, SummaryCalculator.Minimum, SummaryCalculator.Sum })
+			foreach (SummaryCalculator calculator in SummaryCalculator.RegisteredCalculators)
 			{
 				if (calculator.Name == name)
 					return calculator;
@@ -298,7 +298,7 @@ namespace Infragistics.Windows.DataPresenter
 			return null != fieldLayout.Key ? fieldLayout.Key.ToString() : "#" + fieldLayout.Index;
 		}
 
-		private static bool HasSummary(FieldLayout fieldLayout, string fieldName, SummaryCalculator calculator)
+		internal static bool HasSummary(FieldLayout fieldLayout, string fieldName, SummaryCalculator calculator)
 		{
 			foreach (SummaryDefinition summary in fieldLayout.SummaryDefinitions)
 			{

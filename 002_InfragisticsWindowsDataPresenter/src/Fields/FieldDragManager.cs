@@ -9,7 +9,7 @@ namespace Infragistics.Windows.DataPresenter
 	/// <summary>
 	/// Moves a field by dragging its label (started by the LabelPresenter): while the mouse moves
 	/// it keeps the field whose label is under the mouse, and on a drop the two fields swap their
-	/// grid positions.
+	/// grid positions; a label dropped on the group-by area groups by its field.
 	/// </summary>
 	internal class FieldDragManager
 	{
@@ -18,6 +18,7 @@ namespace Infragistics.Windows.DataPresenter
 		private Field _field;
 		private DataPresenterBase _dataPresenter;
 		private Field _targetField;
+		private GroupByArea _groupByArea;
 
 		#endregion // Member Variables
 
@@ -39,12 +40,15 @@ namespace Infragistics.Windows.DataPresenter
 		internal void OnMouseMove(MouseEventArgs e)
 		{
 			_targetField = null;
+			_groupByArea = null;
 
 			HitTestResult hit = VisualTreeHelper.HitTest(_dataPresenter, e.GetPosition(_dataPresenter));
 			DependencyObject element = null != hit ? hit.VisualHit : null;
 
-			while (null != element && !(element is LabelPresenter))
+			while (null != element && !(element is LabelPresenter) && !(element is GroupByArea))
 				element = VisualTreeHelper.GetParent(element);
+
+			_groupByArea = element as GroupByArea;
 
 			LabelPresenter label = element as LabelPresenter;
 			Field field = null != label ? label.Field : null;
@@ -54,15 +58,24 @@ namespace Infragistics.Windows.DataPresenter
 		}
 
 		/// <summary>
-		/// Ends the drag; unless it was canceled, a field that may move swaps its position with
-		/// the field it was dropped on, after the FieldPositionChanging event allowed it.
+		/// Ends the drag; unless it was canceled, a label dropped on the group-by area groups by
+		/// its field, and a field that may move swaps its position with the field it was dropped
+		/// on, after the FieldPositionChanging event allowed it.
 		/// </summary>
 		internal void OnDragEnd(MouseEventArgs e, bool canceled)
 		{
 			Field target = _targetField;
 			FieldLayout fieldLayout = _field.Owner;
+			GroupByArea groupByArea = _groupByArea;
 
 			_targetField = null;
+			_groupByArea = null;
+
+			if (!canceled && null != groupByArea)
+			{
+				groupByArea.OnFieldLabelDropped(_field, e.GetPosition(groupByArea));
+				return;
+			}
 
 			if (canceled || null == target || null == fieldLayout || AllowFieldMoving.No == fieldLayout.AllowFieldMovingResolved)
 				return;

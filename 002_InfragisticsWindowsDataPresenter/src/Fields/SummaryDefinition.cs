@@ -87,6 +87,12 @@ namespace Infragistics.Windows.DataPresenter
 		public static readonly SummaryCalculator Minimum = new BuiltInCalculator("Minimum");
 		public static readonly SummaryCalculator Sum = new BuiltInCalculator("Sum");
 
+		/// <summary>
+		/// The calculators a user picks from (in the summary selection control) and that saved
+		/// customizations name.
+		/// </summary>
+		internal static readonly SummaryCalculator[] RegisteredCalculators = { Average, Count, Maximum, Minimum, Sum };
+
 		public abstract string Name { get; }
 
 		/// <summary>

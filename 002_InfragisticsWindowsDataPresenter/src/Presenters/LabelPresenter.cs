@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using Infragistics.Windows.Selection;
@@ -53,6 +54,26 @@ namespace Infragistics.Windows.DataPresenter
 
 			if (null != dp)
 				this.ApplySelectedStyle(dp.InternalLabelPresenterStyleSelector);
+		}
+
+		/// <summary>
+		/// The button named PART_SummaryButton in the template (shown where the field allows
+		/// summaries) opens the summary selection control.
+		/// </summary>
+		public override void OnApplyTemplate()
+		{
+			base.OnApplyTemplate();
+
+			ButtonBase summaryButton = this.GetTemplateChild("PART_SummaryButton") as ButtonBase;
+
+			if (null != summaryButton)
+				summaryButton.Click += new RoutedEventHandler(this.OnSummaryButtonClick);
+		}
+
+		private void OnSummaryButtonClick(object sender, RoutedEventArgs e)
+		{
+			if (null != this.Field && null != this.DataPresenter && this.Field.AllowSummariesResolved)
+				SummaryCalculatorSelectionControl.Show(this.Field, (UIElement)sender);
 		}
 
 		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)

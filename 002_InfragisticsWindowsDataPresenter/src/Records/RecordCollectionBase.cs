@@ -11,7 +11,7 @@ namespace Infragistics.Windows.DataPresenter
 	/// Abstract base of the read-only record collections. The records are kept in a sparse array,
 	/// so a collection bound to a data source creates its records only when they are asked for.
 	/// </summary>
-	public abstract class RecordCollectionBase : PropertyChangeNotifier, IList, INotifyCollectionChanged
+	public abstract class RecordCollectionBase : ReadOnlyRecordList, INotifyCollectionChanged
 	{
 		#region Member Variables
 
@@ -35,6 +35,7 @@ namespace Infragistics.Windows.DataPresenter
 		#region Constructor
 
 		internal RecordCollectionBase(Record parentRecord, RecordManager parentRecordManager, FieldLayout fieldLayout)
+			: base(true)
 		{
 			_parentRecord = parentRecord;
 			_parentRecordManager = parentRecordManager;
@@ -57,7 +58,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Returns the number of records in the collection, whether they have been created yet or not.
 		/// </summary>
-		public int Count
+		public override int Count
 		{
 			get { return this.SparseArray.Count; }
 		}
@@ -73,7 +74,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Returns the record at the specified index, creating it if needed.
 		/// </summary>
-		public Record this[int index]
+		public override Record this[int index]
 		{
 			get { return this.SparseArray.GetItem(index, true); }
 		}
@@ -211,7 +212,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Indicates whether the specified record is in the collection.
 		/// </summary>
-		public bool Contains(Record record)
+		public override bool Contains(Record record)
 		{
 			return this.SparseArray.Contains(record);
 		}
@@ -219,7 +220,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Copies the records, creating those not created yet, into the array starting at the specified index.
 		/// </summary>
-		public void CopyTo(Array array, int index)
+		public override void CopyTo(Array array, int index)
 		{
 			Record[] records = this.SparseArray.ToArray(true);
 
@@ -229,7 +230,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Returns an enumerator over the records, creating them as they are reached.
 		/// </summary>
-		public IEnumerator GetEnumerator()
+		public override IEnumerator GetEnumerator()
 		{
 			return this.SparseArray.GetEnumerator(this.SparseArray);
 		}
@@ -237,7 +238,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Returns the index of the specified record, or -1 if it is not in the collection.
 		/// </summary>
-		public int IndexOf(Record record)
+		public override int IndexOf(Record record)
 		{
 			return this.SparseArray.IndexOf(record);
 		}
@@ -559,71 +560,6 @@ namespace Infragistics.Windows.DataPresenter
 		}
 
 		#endregion //Private Methods
-
-		#region IList Members
-
-		int IList.Add(object value)
-		{
-			throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1"));
-		}
-
-		void IList.Clear()
-		{
-			throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1"));
-		}
-
-		bool IList.Contains(object value)
-		{
-			return this.Contains(value as Record);
-		}
-
-		int IList.IndexOf(object value)
-		{
-			return this.IndexOf(value as Record);
-		}
-
-		void IList.Insert(int index, object value)
-		{
-			throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1"));
-		}
-
-		bool IList.IsFixedSize
-		{
-			get { return true; }
-		}
-
-		bool IList.IsReadOnly
-		{
-			get { return true; }
-		}
-
-		void IList.Remove(object value)
-		{
-			throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1"));
-		}
-
-		void IList.RemoveAt(int index)
-		{
-			throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1"));
-		}
-
-		object IList.this[int index]
-		{
-			get { return this[index]; }
-			set { throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1")); }
-		}
-
-		bool ICollection.IsSynchronized
-		{
-			get { return false; }
-		}
-
-		object ICollection.SyncRoot
-		{
-			get { return this; }
-		}
-
-		#endregion //IList Members
 
 		#region DataRecordEnumerator
 

@@ -18,7 +18,7 @@ namespace Infragistics.Windows.DataPresenter
 	/// <p class="body">The order is: fixed special records on top, fixed records on top, special records on top,
 	/// the scrolling records, special records on bottom, fixed records on bottom, fixed special records on bottom.</p>
 	/// </remarks>
-	public class ViewableRecordCollection : PropertyChangeNotifier, IList, INotifyCollectionChanged
+	public class ViewableRecordCollection : ReadOnlyRecordList, INotifyCollectionChanged
 	{
 		#region Member Variables
 
@@ -39,6 +39,7 @@ namespace Infragistics.Windows.DataPresenter
 		#region Constructor
 
 		internal ViewableRecordCollection(RecordCollectionBase records)
+			: base(false)
 		{
 			_records = records;
 		}
@@ -59,7 +60,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Returns the number of viewable records.
 		/// </summary>
-		public int Count
+		public override int Count
 		{
 			get
 			{
@@ -75,7 +76,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Returns the viewable record at the specified index.
 		/// </summary>
-		public Record this[int index]
+		public override Record this[int index]
 		{
 			get
 			{
@@ -194,7 +195,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Indicates whether the specified record is viewable.
 		/// </summary>
-		public bool Contains(Record record)
+		public override bool Contains(Record record)
 		{
 			return this.IndexOf(record) >= 0;
 		}
@@ -202,7 +203,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Copies the viewable records into the array starting at the specified index.
 		/// </summary>
-		public void CopyTo(Array array, int index)
+		public override void CopyTo(Array array, int index)
 		{
 			for (int i = 0, count = this.Count; i < count; i++)
 				array.SetValue(this[i], index + i);
@@ -211,7 +212,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Returns an enumerator over the viewable records.
 		/// </summary>
-		public IEnumerator GetEnumerator()
+		public override IEnumerator GetEnumerator()
 		{
 			for (int i = 0; i < this.Count; i++)
 				yield return this[i];
@@ -220,7 +221,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Returns the index of the record among the viewable records, or -1.
 		/// </summary>
-		public int IndexOf(Record record)
+		public override int IndexOf(Record record)
 		{
 			if (record == null)
 				return -1;
@@ -832,71 +833,6 @@ namespace Infragistics.Windows.DataPresenter
 		}
 
 		#endregion //Private Methods
-
-		#region IList Members
-
-		int IList.Add(object value)
-		{
-			throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1"));
-		}
-
-		void IList.Clear()
-		{
-			throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1"));
-		}
-
-		bool IList.Contains(object value)
-		{
-			return this.Contains(value as Record);
-		}
-
-		int IList.IndexOf(object value)
-		{
-			return this.IndexOf(value as Record);
-		}
-
-		void IList.Insert(int index, object value)
-		{
-			throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1"));
-		}
-
-		bool IList.IsFixedSize
-		{
-			get { return false; }
-		}
-
-		bool IList.IsReadOnly
-		{
-			get { return true; }
-		}
-
-		void IList.Remove(object value)
-		{
-			throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1"));
-		}
-
-		void IList.RemoveAt(int index)
-		{
-			throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1"));
-		}
-
-		object IList.this[int index]
-		{
-			get { return this[index]; }
-			set { throw new NotSupportedException(SR.GetString("LE_NotSupportedException_1")); }
-		}
-
-		bool ICollection.IsSynchronized
-		{
-			get { return false; }
-		}
-
-		object ICollection.SyncRoot
-		{
-			get { return this; }
-		}
-
-		#endregion //IList Members
 
 		#region Segment struct
 

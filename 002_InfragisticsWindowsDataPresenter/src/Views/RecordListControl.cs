@@ -6,6 +6,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using Infragistics.Windows.Automation.Peers.DataPresenter;
 using Infragistics.Windows.DataPresenter.Internal;
+using Infragistics.Windows.Virtualization;
 
 namespace Infragistics.Windows.DataPresenter
 {
@@ -140,7 +141,8 @@ namespace Infragistics.Windows.DataPresenter
 		}
 
 		/// <summary>
-		/// Returns the presenter of the record being generated, or a container to host it.
+		/// Returns the presenter of the record being generated (a recycled one of a record of the
+		/// same kind, else a new one), or a container to host it.
 		/// </summary>
 		protected override DependencyObject GetContainerForItemOverride()
 		{
@@ -148,7 +150,17 @@ namespace Infragistics.Windows.DataPresenter
 			this._recordForNextContainer = null;
 
 			if (record != null)
-				return record.CreateRecordPresenter();
+			{
+				RecyclingItemsPanel panel = this.Panel as RecyclingItemsPanel;
+				UIElement recycled = panel != null ? panel.GetRecycledContainer(delegate(UIElement container)
+				{
+					RecordPresenter rp = RecordListControl.GetRecordPresenterFromContainer(container);
+
+					return rp != null && rp.Record != null && rp.Record.GetType() == record.GetType();
+				}) : null;
+
+				return recycled ?? record.CreateRecordPresenter();
+			}
 
 			return new RecordListItemContainer();
 		}

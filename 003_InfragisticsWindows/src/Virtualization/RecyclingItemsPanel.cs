@@ -132,25 +132,34 @@ namespace Infragistics.Windows.Virtualization
 			this._generatedElements.Clear();
 		}
 
-		// Unlinks the container at the index from its item: recycled, it waits out of view to be
-		// handed out again; otherwise it is discarded.
+		// Unlinks the container at the index from its item: recycled, it waits out of view until
+		// the owner takes it for an item it fits (see GetRecycledContainer); otherwise it is
+		// discarded. The generator's own recycling is not used, since its one queue hands out
+		// any container for any item.
 		private void DeactivateContainer(IItemContainerGenerator generator, int index)
 		{
 			UIElement child = this._childElements[index];
-			GeneratorPosition position = new GeneratorPosition(index, 0);
-			IRecyclingItemContainerGenerator recycler = generator as IRecyclingItemContainerGenerator;
 
-			if (recycler != null && this.ItemContainerGenerationModeResolved == ItemContainerGenerationMode.Recycle)
-				recycler.Recycle(position, 1);
-			else
+			generator.Remove(new GeneratorPosition(index, 0), 1);
+
+			if (this.ItemContainerGenerationModeResolved != ItemContainerGenerationMode.Recycle)
 			{
-				generator.Remove(position, 1);
 				this.RemoveInternalChildRange(index, 1);
 				return;
 			}
 
 			this._childElements.RemoveAt(index);
 			this._deactivatedElements.Add(child);
+		}
+
+		/// <summary>
+		/// Returns a recycled container that fits the item about to be generated, or null; the
+		/// owner's GetContainerForItemOverride hands it out, and it becomes active again when it
+		/// is inserted.
+		/// </summary>
+		internal UIElement GetRecycledContainer(Predicate<UIElement> fitsItem)
+		{
+			return this._deactivatedElements.Find(fitsItem);
 		}
 
 		/// <summary>
