@@ -19,11 +19,22 @@ namespace Infragistics.Windows.DataPresenter
 		#region FixedLocation
 
 		/// <summary>
-		/// Returns the area the field is fixed in, or Scrollable when it is not fixed.
+		/// Returns or sets the area the field is fixed in, or Scrollable when it is not fixed. Set,
+		/// the owner's templates are generated again with the field in its area.
 		/// </summary>
-		internal FixedFieldLocation FixedLocation
+		public FixedFieldLocation FixedLocation
 		{
 			get { return this._fixedLocation; }
+			set
+			{
+				if ( value == this._fixedLocation )
+					return;
+
+				this.SetFixedLocation( value );
+
+				if ( null != this._owner )
+					this._owner.InvalidateGeneratedStyles( true, false );
+			}
 		}
 
 		#endregion //FixedLocation
@@ -140,14 +151,36 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Unfixing is always allowed. A field can be fixed only while it belongs to a layout and
 		/// has a place in its cell area, since only such fields get a layout item that carries a
-		/// fixed location (see LayoutInfo.Create).
+		/// fixed location (see LayoutInfo.Create), and only at an edge that the AllowFieldFixing of
+		/// the layout's settings, else of the presenter's, allows (both edges when neither says).
 		/// </summary>
 		internal bool IsFixedLocationAllowed( FixedFieldLocation location )
 		{
 			if ( FixedFieldLocation.Scrollable == location )
 				return true;
 
-			return null != this._owner && this.IsVisibleInCellArea;
+			FieldLayout fieldLayout = this._owner;
+
+			if ( null == fieldLayout || false == this.IsVisibleInCellArea )
+				return false;
+
+			AllowFieldFixing allow = fieldLayout.HasSettings ? fieldLayout.Settings.AllowFieldFixing : AllowFieldFixing.Default;
+			DataPresenterBase dataPresenter = fieldLayout.DataPresenter;
+
+			if ( AllowFieldFixing.Default == allow && null != dataPresenter && dataPresenter.HasFieldLayoutSettings )
+				allow = dataPresenter.FieldLayoutSettings.AllowFieldFixing;
+
+			switch ( allow )
+			{
+				case AllowFieldFixing.No:
+					return false;
+				case AllowFieldFixing.Near:
+					return FixedFieldLocation.FixedToNearEdge == location;
+				case AllowFieldFixing.Far:
+					return FixedFieldLocation.FixedToFarEdge == location;
+				default:
+					return true;
+			}
 		}
 
 		#endregion //IsFixedLocationAllowed

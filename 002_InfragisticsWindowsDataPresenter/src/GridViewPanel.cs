@@ -331,6 +331,19 @@ namespace Infragistics.Windows.DataPresenter
 				}
 			}
 
+			// Fields fixed near keep the place they have when not scrolled across, and fields fixed
+			// far come to the far edge of the viewport: the offsets are inherited by the cell panels
+			// of the records and the header, which move the fixed fields' elements by them.
+			if (this.IsRootPanel)
+			{
+				ScrollData sd = this._cachedScrollDataFromMeasure ?? ScrollingData;
+				double near = isAutoFit ? 0 : isVertOrientation ? ScrollingData._offset.X : ScrollingData._offset.Y;
+				double far = isAutoFit ? 0 : Math.Min(0, near - (isVertOrientation ? sd._extent.Width - sd._viewport.Width : sd._extent.Height - sd._viewport.Height));
+
+				this.SetValue(VirtualizingDataRecordCellPanel.NearFixedFieldOffsetProperty, isVertOrientation ? new Vector(near, 0) : new Vector(0, near));
+				this.SetValue(VirtualizingDataRecordCellPanel.FarFixedFieldOffsetProperty, isVertOrientation ? new Vector(far, 0) : new Vector(0, far));
+			}
+
 
 			IList children = this.ChildElements;
 			int count = children.Count;

@@ -42,6 +42,15 @@ namespace Infragistics.Windows.DataPresenter
 			set { this.SetValue(FieldLayoutSettings.AllowDeleteProperty, value); }
 		}
 
+		public static readonly DependencyProperty AllowFieldFixingProperty = DependencyProperty.Register("AllowFieldFixing",
+			typeof(AllowFieldFixing), typeof(FieldLayoutSettings), new FrameworkPropertyMetadata(AllowFieldFixing.Default));
+
+		public AllowFieldFixing AllowFieldFixing
+		{
+			get { return (AllowFieldFixing)this.GetValue(FieldLayoutSettings.AllowFieldFixingProperty); }
+			set { this.SetValue(FieldLayoutSettings.AllowFieldFixingProperty, value); }
+		}
+
 		public static readonly DependencyProperty AllowFieldMovingProperty = DependencyProperty.Register("AllowFieldMoving",
 			typeof(AllowFieldMoving), typeof(FieldLayoutSettings), new FrameworkPropertyMetadata(AllowFieldMoving.Default));
 

@@ -329,7 +329,8 @@ namespace Infragistics.Windows.DataPresenter
 		#region PositionFields
 
 		// Gives each field its slot: the slot it was dragged to, else the next slot in the flow of the
-		// auto arrangement (the primary field first when it reserves a cell), else its Row and Column.
+		// auto arrangement (the primary field first when it reserves a cell), else its Row and Column;
+		// then the fixed fields are moved to their areas.
 		private void PositionFields(List<Field> fields)
 		{
 			FieldLayout fl = this._fieldLayout;
@@ -390,6 +391,28 @@ namespace Infragistics.Windows.DataPresenter
 					rc.Row = field.Row;
 				}
 
+				field.SetGridPositions(ref rc, ref span);
+			}
+
+			// The slots of fixed fields are moved through the layout info: the fields fixed near
+			// stand first and those fixed far last; unfixed, a field keeps the slot given above.
+			if (!fields.Exists(delegate(Field field) { return field.FixedLocation != FixedFieldLocation.Scrollable; }))
+				return;
+
+			LayoutInfo layoutInfo = LayoutInfo.Create(fl);
+			layoutInfo.EnsureFixedLocationsDontOverlap();
+			layoutInfo.PackLayout();
+
+			foreach (Field field in fields)
+			{
+				ItemLayoutInfo info = layoutInfo[field];
+				RowColInfo rc;
+				SpanInfo span;
+
+				rc.Column = info.Column;
+				rc.Row = info.Row;
+				span.ColumnSpan = info.ColumnSpan;
+				span.RowSpan = info.RowSpan;
 				field.SetGridPositions(ref rc, ref span);
 			}
 		}

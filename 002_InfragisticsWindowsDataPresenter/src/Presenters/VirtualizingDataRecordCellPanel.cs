@@ -1,9 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using Infragistics.Windows.DataPresenter.Internal;
 using Infragistics.Windows.Helpers;
+using Infragistics.Windows.Layout;
 
 namespace Infragistics.Windows.DataPresenter
 {
@@ -14,7 +17,8 @@ namespace Infragistics.Windows.DataPresenter
 	/// summary record) in the slots that the field layout's generator gave the fields. Its elements are
 	/// taken from and given back to the fields' pools, so that they are recycled between records.
 	/// For the layout's template record it holds <see cref="CellPlaceholder"/>s, which the template
-	/// record cache measures.
+	/// record cache measures. The elements of fixed fields are moved by the offsets of their fixed
+	/// area, so that they stay at the near or far edge while the records scroll across.
 	/// </summary>
 	public class VirtualizingDataRecordCellPanel : Grid
 	{
@@ -24,6 +28,8 @@ namespace Infragistics.Windows.DataPresenter
 		private FieldLayout _generatedLayout;
 		private int _generatedVersion = -1;
 		private bool _generatedPlaceholders;
+		private List<FieldLayoutItem> _fixedItems = new List<FieldLayoutItem>();
+		private FieldRectsLayoutContainer _fixedItemRects = new FieldRectsLayoutContainer();
 
 		#endregion //Member Variables
 
@@ -44,6 +50,22 @@ namespace Infragistics.Windows.DataPresenter
 		// true for the panel of a header, which holds the labels of the fields
 		internal static readonly DependencyProperty IsLabelAreaProperty = DependencyProperty.Register("IsLabelArea",
 			typeof(bool), typeof(VirtualizingDataRecordCellPanel), new FrameworkPropertyMetadata(KnownBoxes.FalseBox, FrameworkPropertyMetadataOptions.AffectsMeasure));
+
+		// The offsets by which the elements of fields fixed near and far are moved: set by the root
+		// GridViewPanel as it scrolls across its orientation, and inherited by its records and header.
+		internal static readonly DependencyProperty NearFixedFieldOffsetProperty = DependencyProperty.RegisterAttached("NearFixedFieldOffset",
+			typeof(Vector), typeof(VirtualizingDataRecordCellPanel), new FrameworkPropertyMetadata(new Vector(), FrameworkPropertyMetadataOptions.Inherits, new PropertyChangedCallback(OnFixedFieldOffsetChanged)));
+
+		internal static readonly DependencyProperty FarFixedFieldOffsetProperty = DependencyProperty.RegisterAttached("FarFixedFieldOffset",
+			typeof(Vector), typeof(VirtualizingDataRecordCellPanel), new FrameworkPropertyMetadata(new Vector(), FrameworkPropertyMetadataOptions.Inherits, new PropertyChangedCallback(OnFixedFieldOffsetChanged)));
+
+		private static void OnFixedFieldOffsetChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			VirtualizingDataRecordCellPanel panel = d as VirtualizingDataRecordCellPanel;
+
+			if (null != panel && panel._fixedItems.Count > 0)
+				panel.InvalidateArrange();
+		}
 
 		#endregion //Dependency properties
 
@@ -180,6 +202,7 @@ namespace Infragistics.Windows.DataPresenter
 			}
 
 			this.ReleaseElements();
+			this._fixedItems.Clear();
 
 			this._generatedLayout = fl;
 			this._generatedPlaceholders = placeholders;
@@ -199,6 +222,10 @@ namespace Infragistics.Windows.DataPresenter
 				Grid.SetRow(element, pos.Row);
 				Grid.SetColumnSpan(element, pos.ColumnSpan);
 				Grid.SetRowSpan(element, pos.RowSpan);
+				element.ClearValue(UIElement.ClipProperty);
+
+				if (field.FixedLocation != FixedFieldLocation.Scrollable)
+					this._fixedItems.Add(new FieldLayoutItem(field, this.IsLabelArea));
 
 				this._elements[field] = element;
 				this.Children.Add(element);
@@ -292,6 +319,54 @@ namespace Infragistics.Windows.DataPresenter
 			this.GenerateElements();
 
 			return base.MeasureOverride(constraint);
+		}
+
+		// The grid arranges the elements in their slots; those of fixed fields are then moved by the
+		// offset of their fixed area, and the scrollable ones are cut where they pass beneath them.
+		protected override Size ArrangeOverride(Size arrangeSize)
+		{
+			Size size = base.ArrangeOverride(arrangeSize);
+
+			if (this._fixedItems.Count == 0)
+				return size;
+
+			Vector near = (Vector)this.GetValue(NearFixedFieldOffsetProperty);
+			Vector far = (Vector)this.GetValue(FarFixedFieldOffsetProperty);
+			bool acrossX = !this._generatedLayout.IsHorizontal;
+			double nearEdge = double.NegativeInfinity;
+			double farEdge = double.PositiveInfinity;
+
+			this._fixedItemRects.Reset(near, new Vector(), far);
+
+			foreach (FieldLayoutItem item in this._fixedItems)
+			{
+				FrameworkElement element = this._elements[item.Field];
+
+				((ILayoutContainer)this._fixedItemRects).PositionItem(item, LayoutInformation.GetLayoutSlot(element), null);
+
+				Rect rect = this._fixedItemRects[item];
+				element.Arrange(rect);
+
+				if (item.FixedLocation == FixedFieldLocation.FixedToNearEdge)
+					nearEdge = Math.Max(nearEdge, acrossX ? rect.Right : rect.Bottom);
+				else
+					farEdge = Math.Min(farEdge, acrossX ? rect.Left : rect.Top);
+			}
+
+			foreach (KeyValuePair<Field, FrameworkElement> pair in this._elements)
+			{
+				if (pair.Key.FixedLocation != FixedFieldLocation.Scrollable)
+					continue;
+
+				Rect slot = LayoutInformation.GetLayoutSlot(pair.Value);
+				double start = acrossX ? slot.Left : slot.Top;
+				double from = Math.Max(0, nearEdge - start);
+				double length = Math.Max(0, Math.Min(acrossX ? slot.Width : slot.Height, farEdge - start) - from);
+
+				pair.Value.Clip = new RectangleGeometry(acrossX ? new Rect(from, 0, length, slot.Height) : new Rect(0, from, slot.Width, length));
+			}
+
+			return size;
 		}
 
 		#endregion //Base class overrides
