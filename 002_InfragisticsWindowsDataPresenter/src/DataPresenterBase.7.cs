@@ -1162,11 +1162,9 @@ namespace Infragistics.Windows.DataPresenter
 				int count = this.RecordManager.ViewableRecords.Count;
 			}
 
-            // We don't need to databind the RecordListControl if we are in report mode, because we will be putting it
-            // in the document outside the bounds of its real parent and binding it will cause it to disagree with its
-            // parent container about what its children are.
-			if (!this.IsReportControl)
-				rlc.SetBinding(ItemsControl.ItemsSourceProperty, Utilities.CreateBindingObject(DataPresenterBase.ViewableRecordsProperty, BindingMode.OneWay, this));
+            // A report control is laid out and printed whole (its pages draw parts of it), so its record
+            // list shows the records as in any data presenter.
+			rlc.SetBinding(ItemsControl.ItemsSourceProperty, Utilities.CreateBindingObject(DataPresenterBase.ViewableRecordsProperty, BindingMode.OneWay, this));
 
 			this.ReplaceDataAreaContent(rlc);
 			return itemsPanel;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using Infragistics.Windows.DataPresenter;
+using Infragistics.Windows.Reporting;
 
 namespace DataGridExample
 {
@@ -27,7 +28,7 @@ namespace DataGridExample
 			groupByCustomer.IsGroupBy = true;
 			layout.SortedFields.Add(groupByCustomer);
 
-			this.grid.DataSource = new List<Order>
+			this.grid.DataSource = this.carousel.DataSource = new List<Order>
 			{
 				new Order { Customer = "Baker", Product = "Flour", Quantity = 10, Amount = 12.50m },
 				new Order { Customer = "Baker", Product = "Sugar", Quantity = 4, Amount = 6.00m },
@@ -35,6 +36,15 @@ namespace DataGridExample
 				new Order { Customer = "Grocer", Product = "Pears", Quantity = 12, Amount = 9.60m },
 				new Order { Customer = "Cafe", Product = "Coffee", Quantity = 3, Amount = 27.00m },
 			};
+		}
+
+		// Prints the grid as one section of a report, through the print dialog.
+		private void OnPrint(object sender, RoutedEventArgs e)
+		{
+			Report report = new Report();
+			report.ReportSettings.HorizontalPaginationMode = this.scaleToPage.IsChecked == true ? HorizontalPaginationMode.Scale : HorizontalPaginationMode.Mosaic;
+			report.Sections.Add(new ReportSection(report, this.grid));
+			report.Print();
 		}
 	}
 }

@@ -322,6 +322,12 @@ namespace Infragistics.Windows.DataPresenter.Internal
 			return 0;
 		}
 
+		// The slot of the first field on the page at the index.
+		internal int GetPageFirstSlot(int pageIndex)
+		{
+			return this._pages[pageIndex].FirstSlot;
+		}
+
 		#endregion //Methods
 
 		#region PageInfo Class

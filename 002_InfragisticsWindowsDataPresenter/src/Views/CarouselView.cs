@@ -1,14 +1,15 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace Infragistics.Windows.DataPresenter
 {
 	#region CarouselView Class
 
 	/// <summary>
-	/// The view of a <see cref="XamDataCarousel"/>: each record is shown as a card. The library holds
-	/// no panel of its own for this view, so the cards are laid out by the <see cref="GridViewPanel"/>.
+	/// The view of a <see cref="XamDataCarousel"/>: each record is shown as a card, and the cards are
+	/// placed along a path by the <see cref="CarouselViewPanel"/>.
 	/// </summary>
 	/// <seealso cref="CarouselViewSettings"/>
 	public class CarouselView : ViewBase
@@ -35,7 +36,7 @@ namespace Infragistics.Windows.DataPresenter
 
 		#region Base class overrides
 
-		internal override Type ItemsPanelType { get { return typeof(GridViewPanel); } }
+		internal override Type ItemsPanelType { get { return typeof(CarouselViewPanel); } }
 
 		internal override FieldLayoutTemplateGenerator GetFieldLayoutTemplateGenerator(FieldLayout fieldLayout)
 		{
@@ -46,6 +47,10 @@ namespace Infragistics.Windows.DataPresenter
 		internal override bool IsGroupBySupported { get { return false; } }
 		internal override bool IsSummaryRecordSupported { get { return false; } }
 		internal override DataDisplayMode SupportedDataDisplayMode { get { return DataDisplayMode.Flat; } }
+
+		// The panel moves the cards along its path itself; it takes the size it is given.
+		internal override ScrollBarVisibility HorizontalScrollBarVisibility { get { return ScrollBarVisibility.Disabled; } }
+		internal override ScrollBarVisibility VerticalScrollBarVisibility { get { return ScrollBarVisibility.Disabled; } }
 
 		#endregion //Base class overrides
 	}

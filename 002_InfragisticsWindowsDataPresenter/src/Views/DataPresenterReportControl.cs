@@ -1,7 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Media;
 using Infragistics.Windows.DataPresenter.Events;
+using Infragistics.Windows.DataPresenter.Internal;
 using Infragistics.Windows.Reporting;
 
 namespace Infragistics.Windows.DataPresenter
@@ -23,6 +25,10 @@ namespace Infragistics.Windows.DataPresenter
 		private Dictionary<FieldLayout, FieldLayout> _clonedFieldLayouts = new Dictionary<FieldLayout, FieldLayout>();
 		private ReportSection _section;
 		private int _reportVersion;
+
+		// The part of the laid out control that each page shows, and the scale the pages print it at.
+		private List<Rect> _pageRects = new List<Rect>();
+		private double _pageScale = 1;
 
 		#endregion //Member Variables
 
@@ -192,6 +198,105 @@ namespace Infragistics.Windows.DataPresenter
 		}
 
 		#endregion //Base class overrides
+
+		#region IEmbeddedVisualPaginator Members
+
+		/// <summary>
+		/// Lays the report out at its full size and divides it into pages: across, as the section's
+		/// report says (HorizontalPaginationMode): Scale shrinks a layout wider than a page to the
+		/// page's width, Mosaic spreads it over pages side by side, broken where the ReportLayoutInfo
+		/// starts each page when the view keeps cells whole (CellPageSpanStrategy), else every page
+		/// width; and down, every page height.
+		/// </summary>
+		int IEmbeddedVisualPaginator.Paginate(Size pageSize)
+		{
+			bool scale = this._section != null && this._section.Report.ReportSettings.HorizontalPaginationMode == HorizontalPaginationMode.Scale;
+
+			// Laid out first at the page's width, the panel extent that the report layout info divides
+			// the fields of the cells' layout over.
+			this.LayOut(new Size(pageSize.Width, double.PositiveInfinity));
+
+			VirtualizingDataRecordCellPanel cells = Utilities.GetDescendantFromType(this, typeof(VirtualizingDataRecordCellPanel), true) as VirtualizingDataRecordCellPanel;
+			FieldLayout fieldLayout = cells != null ? cells.FieldLayout : null;
+			ReportLayoutInfo info = null;
+			double cellsLeft = 0;
+
+			if (fieldLayout != null && this.CurrentPanel != null && cells.IsDescendantOf(this.CurrentPanel))
+			{
+				cellsLeft = cells.TransformToAncestor(this).Transform(new Point()).X;
+				info = fieldLayout.TemplateDataRecordCache.GetReportLayoutInfoForRecord(null, cells.TransformToAncestor(this.CurrentPanel).Transform(new Point()).X);
+			}
+
+			Size size = this.LayOut(new Size(double.PositiveInfinity, double.PositiveInfinity));
+
+			this._pageScale = scale && size.Width > pageSize.Width ? pageSize.Width / size.Width : 1;
+
+			List<double> lefts = new List<double>();
+			lefts.Add(0);
+
+			if (scale)
+				lefts.Add(size.Width);
+			else if (info != null)
+			{
+				for (int i = 1; i < info.PageCount; i++)
+				{
+					double left = cellsLeft + fieldLayout.LogicalColumnSizeManager.GetSizeHolder(0, info.GetPageFirstSlot(i)).Size;
+
+					// a field too large for any page starts no page of its own
+					if (left > lefts[lefts.Count - 1] && left < size.Width)
+						lefts.Add(left);
+				}
+			}
+			else
+			{
+				for (double left = pageSize.Width; left < size.Width; left += pageSize.Width)
+					lefts.Add(left);
+			}
+
+			if (lefts[lefts.Count - 1] < size.Width)
+				lefts.Add(size.Width);
+
+			double pageHeight = pageSize.Height / this._pageScale;
+			this._pageRects.Clear();
+
+			for (double top = 0; top < size.Height; top += pageHeight)
+			{
+				for (int i = 0; i + 1 < lefts.Count; i++)
+					this._pageRects.Add(new Rect(lefts[i], top, lefts[i + 1] - lefts[i], System.Math.Min(pageHeight, size.Height - top)));
+			}
+
+			return this._pageRects.Count;
+		}
+
+		/// <summary>
+		/// Returns a page that draws its part of the laid out control.
+		/// </summary>
+		Visual IEmbeddedVisualPaginator.GetPage(int pageIndex)
+		{
+			Rect part = this._pageRects[pageIndex];
+			VisualBrush brush = new VisualBrush(this);
+			brush.ViewboxUnits = BrushMappingMode.Absolute;
+			brush.Viewbox = part;
+
+			DrawingVisual page = new DrawingVisual();
+
+			using (DrawingContext dc = page.RenderOpen())
+				dc.DrawRectangle(brush, null, new Rect(0, 0, part.Width * this._pageScale, part.Height * this._pageScale));
+
+			return page;
+		}
+
+		// Measures and arranges the control (not in a window) in the size, and returns the size it takes.
+		private Size LayOut(Size availableSize)
+		{
+			this.Measure(availableSize);
+			this.Arrange(new Rect(new Size(double.IsInfinity(availableSize.Width) ? this.DesiredSize.Width : availableSize.Width, this.DesiredSize.Height)));
+			this.UpdateLayout();
+
+			return this.RenderSize;
+		}
+
+		#endregion //IEmbeddedVisualPaginator Members
 	}
 
 	#endregion //DataPresenterReportControl Class
