@@ -227,8 +227,9 @@ namespace Infragistics.Windows.DataPresenter
 		#region SetFixedLocation
 
 		/// <summary>
-		/// Moves the field to the specified area. The caller checks IsFixedLocationAllowed first
-		/// and invalidates the owner's generated styles afterwards.
+		/// Moves the field to the specified area. The commands check IsFixedLocationAllowed first
+		/// (the FixedLocation setter, for code and XAML, does not); the callers invalidate the
+		/// owner's generated styles afterwards.
 		/// </summary>
 		internal void SetFixedLocation( FixedFieldLocation location )
 		{

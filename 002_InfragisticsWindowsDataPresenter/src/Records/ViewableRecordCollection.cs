@@ -833,8 +833,8 @@ namespace Infragistics.Windows.DataPresenter
 			}
 
 			// the filter record of a level of records, where the layout's settings put it (above an
-			// add record on the same side)
-			if (layout != null && layout.FilterUITypeResolved == FilterUIType.FilterRecord &&
+			// add record on the same side); a report prints the data, not the filter UI
+			if (layout != null && layout.FilterUITypeResolved == FilterUIType.FilterRecord && (dp == null || !dp.IsReportControl) &&
 				!(_records.ParentRecord is GroupByRecord) && _records.RecordsType != RecordType.ExpandableFieldRecord &&
 				_records.SparseArray is MainRecordSparseArray)
 			{
