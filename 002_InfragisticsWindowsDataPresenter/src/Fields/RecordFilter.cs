@@ -49,14 +49,10 @@ namespace Infragistics.Windows.DataPresenter
 			// the text "10" as the decimal 10; a value that does not convert matches nothing
 			if (null != cellValue && DBNull.Value != cellValue && cellValue.GetType() != value.GetType())
 			{
-				try
-				{
-					value = Convert.ChangeType(value, cellValue.GetType(), CultureInfo.CurrentCulture);
-				}
-				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
-				{
+				value = Utilities.ConvertDataValue(value, cellValue.GetType(), CultureInfo.CurrentCulture, null);
+
+				if (null == value)
 					return false;
-				}
 			}
 
 			int result = RecordManager.RecordsSortComparer.DefaultCompare(cellValue, value, false, true);

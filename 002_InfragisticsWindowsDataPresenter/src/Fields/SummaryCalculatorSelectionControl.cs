@@ -101,6 +101,10 @@ namespace Infragistics.Windows.DataPresenter
 				}
 			}
 
+			// the summary record shows the new summaries, as after loaded customizations
+			if (changed)
+				fieldLayout.InvalidateGeneratedStyles(true, false);
+
 			return changed;
 		}
 	}

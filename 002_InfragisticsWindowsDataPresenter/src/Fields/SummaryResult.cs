@@ -238,6 +238,13 @@ namespace Infragistics.Windows.DataPresenter
 		bool IWeakEventListener.ReceiveWeakEvent(System.Type managerType, object sender, System.EventArgs e)
 		{
 			this.Rebuild();
+
+			// the caption of the group-by record over these records lists the summaries too
+			GroupByRecord groupBy = _records.ParentRecord as GroupByRecord;
+
+			if (null != groupBy)
+				groupBy.DirtyDescriptionWithSummaries();
+
 			return true;
 		}
 

@@ -235,6 +235,12 @@ namespace Infragistics.Windows.DataPresenter
 			e.Handled = true;
 		}
 
+		// Nor is it selected by dragging: the selection controller finds nothing to select here.
+		internal override Infragistics.Windows.Selection.ISelectableItem SelectableItem
+		{
+			get { return null; }
+		}
+
 		private void ActivateRecord()
 		{
 			FilterCell cell = this.FilterCell;

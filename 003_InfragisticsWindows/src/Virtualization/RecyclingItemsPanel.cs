@@ -17,7 +17,8 @@ namespace Infragistics.Windows.Virtualization
 	/// </summary>
 	/// <remarks>
 	/// <see cref="ChildElements"/> holds the active containers in the generator's order. Recycled
-	/// containers stay in the visual tree, out of view, until the generator hands them out again.
+	/// containers stay in the visual tree, out of view, until the owner takes one for an item it
+	/// fits (<see cref="GetRecycledContainer"/>).
 	/// </remarks>
 	public abstract class RecyclingItemsPanel : VirtualizingPanel
 	{
