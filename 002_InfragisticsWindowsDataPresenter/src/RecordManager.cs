@@ -1217,6 +1217,12 @@ namespace Infragistics.Windows.DataPresenter
 					return;
 
 				DirtySummaryResults(recordContext, fieldContext, null, this );
+
+				// a changed value is checked again against the layout's filter conditions
+				RecordFilterCollection filters = fl.RecordFiltersIfAllocated;
+
+				if ( null != filters && filters.Count > 0 )
+					filters.ApplyTo( this );
 			}
 
 			#endregion //OnDataChanged	
