@@ -1218,11 +1218,12 @@ namespace Infragistics.Windows.DataPresenter
 
 				DirtySummaryResults(recordContext, fieldContext, null, this );
 
-				// a changed value is checked again against the layout's filter conditions
+				// a changed record is checked again against the layout's filter conditions (all the
+				// records when no one record changed); an add record is not filtered
 				RecordFilterCollection filters = fl.RecordFiltersIfAllocated;
 
-				if ( null != filters && filters.Count > 0 )
-					filters.ApplyTo( this );
+				if ( null != filters && filters.Count > 0 && ( null == recordContext || !recordContext.IsAddRecord ) )
+					filters.ApplyTo( this, recordContext );
 			}
 
 			#endregion //OnDataChanged	

@@ -118,23 +118,32 @@ namespace Infragistics.Windows.DataPresenter
 				this.Items.Add(new RecordFilter(field, comparisonOperator, value));
 
 			if (null != manager)
-				this.ApplyTo(manager);
+				this.ApplyTo(manager, null);
 		}
 
 		/// <summary>
-		/// Filters out the manager's data records of this layout that fail a condition and the
-		/// group-by records left without a shown record; the others are shown again.
+		/// Filters out the manager's data records of this layout that fail a condition (only the
+		/// changed record, when one is given) and the group-by records left without a shown record;
+		/// the others are shown again.
 		/// </summary>
-		internal void ApplyTo(RecordManager manager)
+		internal void ApplyTo(RecordManager manager, DataRecord changedRecord)
 		{
-			foreach (DataRecord record in manager.Unsorted)
+			if (null != changedRecord)
+				this.Apply(changedRecord);
+			else
 			{
-				if (record.FieldLayout == _owner)
-					record.IsFilteredOut = !this.MeetsCriteria(record);
+				foreach (DataRecord record in manager.Unsorted)
+					this.Apply(record);
 			}
 
 			if (manager.HasGroups)
 				FilterGroups(manager.Groups);
+		}
+
+		private void Apply(DataRecord record)
+		{
+			if (record.FieldLayout == _owner)
+				record.IsFilteredOut = !this.MeetsCriteria(record);
 		}
 
 		private bool MeetsCriteria(DataRecord record)
