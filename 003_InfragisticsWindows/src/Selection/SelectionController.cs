@@ -124,16 +124,21 @@ namespace Infragistics.Windows.Selection
 			FrameworkElement root = this._host.RootElement;
 			Point pt = Mouse.GetPosition(root);
 			AutoScrollInfo info = this._host.GetAutoScrollInfo(this._item);
+			bool scrolled = true;
 
 			if (pt.Y > root.ActualHeight && info.CanScrollDown)
 				this._host.DoAutoScrollVertical(this._item, ScrollDirection.Increment, GetScrollSpeed(pt.Y - root.ActualHeight));
 			else if (pt.Y < 0 && info.CanScrollUp)
 				this._host.DoAutoScrollVertical(this._item, ScrollDirection.Decrement, GetScrollSpeed(-pt.Y));
+			else
+				scrolled = false;
 
 			if (pt.X > root.ActualWidth && info.CanScrollRight)
 				this._host.DoAutoScrollHorizontal(this._item, ScrollDirection.Increment, GetScrollSpeed(pt.X - root.ActualWidth));
 			else if (pt.X < 0 && info.CanScrollLeft)
 				this._host.DoAutoScrollHorizontal(this._item, ScrollDirection.Decrement, GetScrollSpeed(-pt.X));
+			else if (!scrolled)
+				return;
 
 			// the items scrolled into view join the range
 			root.UpdateLayout();
