@@ -239,11 +239,7 @@ namespace Infragistics.Windows.DataPresenter
 			base.OnPropertyChanged(e);
 
 			if (e.Property == DataPresenterBase.CurrentViewProperty)
-			{
-				Binding binding = new Binding("ViewSettings.ItemsPerPage");
-				binding.Source = e.NewValue;
-				this.SetBinding(ItemsPerPageProperty, binding);
-			}
+				this.SetBinding(ItemsPerPageProperty, Utilities.CreateBindingObject("ViewSettings.ItemsPerPage", BindingMode.OneWay, e.NewValue));
 		}
 
 		/// <summary>
