@@ -1634,6 +1634,10 @@ namespace Infragistics.Windows.DataPresenter
 			{
 				GridViewSettings settings = this.ViewSettings;
 
+				// A report lays out every record, so its height is not limited to a screen.
+				if (this.DataPresenter != null && this.DataPresenter.IsReportControl)
+					return double.PositiveInfinity;
+
                 if (settings != null)
                 {
                     double height = settings.HeightInInfiniteContainers;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Globalization;
 using System.Windows;
 
 namespace Infragistics.Windows.DataPresenter
@@ -49,7 +48,7 @@ namespace Infragistics.Windows.DataPresenter
 			// the text "10" as the decimal 10; a value that does not convert matches nothing
 			if (null != cellValue && DBNull.Value != cellValue && cellValue.GetType() != value.GetType())
 			{
-				value = Utilities.ConvertDataValue(value, cellValue.GetType(), CultureInfo.CurrentCulture, null);
+				value = Utilities.ConvertDataValue(value, cellValue.GetType(), _field.ConverterCultureResolved, null);
 
 				if (null == value)
 					return false;
