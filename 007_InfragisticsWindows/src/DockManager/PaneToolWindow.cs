@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Windows;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Infragistics.Windows.Controls;
@@ -12,8 +13,9 @@ namespace Infragistics.Windows.DockManager
 	/// The floating window of the <see cref="XamDockManager"/>: holds a root <see cref="SplitPane"/>
 	/// and is shown while that split pane is. It draws its own frame with a caption bar: dragging
 	/// the caption drags the panes to dock them elsewhere, double-clicking it docks
-	/// the panes again.
+	/// the panes again, and its close button closes the window.
 	/// </summary>
+	[TemplatePart(Name = "PART_CloseButton", Type = typeof(ButtonBase))]
 	public class PaneToolWindow : ToolWindow, IPaneContainer
 	{
 		#region Constructor
@@ -31,6 +33,21 @@ namespace Infragistics.Windows.DockManager
 		#endregion //Constructor
 
 		#region Base Class Overrides
+
+		#region OnApplyTemplate
+		/// <summary>
+		/// The caption's close button closes the window, as closing it otherwise does.
+		/// </summary>
+		public override void OnApplyTemplate()
+		{
+			base.OnApplyTemplate();
+
+			ButtonBase closeButton = this.GetTemplateChild("PART_CloseButton") as ButtonBase;
+
+			if (closeButton != null)
+				closeButton.Click += delegate { this.Close(); };
+		}
+		#endregion //OnApplyTemplate
 
 		#region OnMouseLeftButtonDown
 		/// <summary>

@@ -17,7 +17,8 @@ namespace Infragistics.Windows.DockManager.Dragging
 	/// centre of the tab group (or document host) under the pointer, with a <see cref="DropPreview"/>
 	/// of the one the pointer is over. Dropped on a side indicator, the pane is docked on that side;
 	/// on the centre one, it joins the end of the tab group, and on a tab of the group, it joins the
-	/// group at that tab; elsewhere it floats at the drop point. Escape cancels, and leaves everything as it was.
+	/// group at that tab; elsewhere it floats at the drop point (a floating window dragged by its caption keeps the point
+	/// grabbed under the pointer). Escape cancels, and leaves everything as it was.
 	/// </summary>
 	internal class PaneDragManager
 	{
@@ -173,11 +174,21 @@ namespace Infragistics.Windows.DockManager.Dragging
 				if (source == null || source.CompositionTarget == null)
 					return;
 
-				// a docked pane floats first; its window moves to the drop point
-				if (!DockManagerUtilities.IsFloating(XamDockManager.GetPaneLocation(this._pane)))
-					this._manager.ToggleDockedState(this._pane);
+				Matrix fromDevice = source.CompositionTarget.TransformFromDevice;
+				Point point = fromDevice.Transform(screenPoint);
+				ToolWindow window = ToolWindow.GetToolWindow(this._pane);
 
-				DockManagerUtilities.MoveToolWindow(ToolWindow.GetToolWindow(this._pane), source.CompositionTarget.TransformFromDevice.Transform(screenPoint));
+				// a window dragged by its caption moves as far as the pointer did, so the point grabbed
+				// stays under it; a docked pane floats first, and its window moves to the drop point
+				if (window != null && this._source == window)
+					point = new Point(window.Left, window.Top) + (point - fromDevice.Transform(this._source.PointToScreen(this._startPoint)));
+				else if (!DockManagerUtilities.IsFloating(XamDockManager.GetPaneLocation(this._pane)))
+				{
+					this._manager.ToggleDockedState(this._pane);
+					window = ToolWindow.GetToolWindow(this._pane);
+				}
+
+				DockManagerUtilities.MoveToolWindow(window, point);
 			}
 		}
 		#endregion //Drop
