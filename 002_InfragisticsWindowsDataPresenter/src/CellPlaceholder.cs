@@ -71,9 +71,10 @@ namespace Infragistics.Windows.DataPresenter
 		/// <returns>The size that is required for the control</returns>
 		protected override Size MeasureOverride(Size availableSize)
 		{
-			// With no child, the placeholder claims all the space offered.
+			// With no child, the placeholder claims all the finite space offered.
 			if (null == _childCellElement)
-				return availableSize;
+				return new Size(double.IsInfinity(availableSize.Width) ? 0 : availableSize.Width,
+					double.IsInfinity(availableSize.Height) ? 0 : availableSize.Height);
 
 			if (_isChildControlOwnedByThisPlaceholder)
 				_childCellElement.Measure(availableSize);
