@@ -98,7 +98,7 @@ namespace Infragistics.Windows.DataPresenter
 
 					// only if the pivot and end of range are in the same record
 					if (_pivotRecord == _endOfRangeRecord)
-						return this.IsFieldInRange(field, false, false);
+						return _pivotRecord == record && this.IsFieldInRange(field, false, false);
 
 					// lets just get this out of the way since its really degenerative
 					if (_pivotRecord != record && _endOfRangeRecord != record)
@@ -1092,10 +1092,10 @@ namespace Infragistics.Windows.DataPresenter
 
                         // the overall selection position will allow you to compare whether one record
                         // is before or after another record in the view.
-                        if (recordX.FieldLayout == recordY.FieldLayout)
+                        if (recordX.FieldLayout == recordY.FieldLayout && recordX.NestingDepth == recordY.NestingDepth)
                             return CompareRecord(recordX, recordY);
 
-                        // if the field layouts are not the same we can just use the overall position
+                        // if the field layouts or the depths are not the same we can just use the overall position
                         return recordX.OverallSelectionPosition.CompareTo(recordY.OverallSelectionPosition);
                     }
 
