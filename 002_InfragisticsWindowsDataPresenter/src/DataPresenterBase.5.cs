@@ -162,9 +162,9 @@ namespace Infragistics.Windows.DataPresenter
 				if ( null != activeDataRecord )
 				{
 					this.CommitChangesToRecord( activeDataRecord );
-					// Reports handled only if the record still has changes after the commit; a
-					// record with no changes makes the command report unhandled.
-					handled = activeDataRecord.IsDataChanged;
+					// Reports handled only if the record has no changes left after the commit; a
+					// record that still has changes makes the command report unhandled.
+					handled = !activeDataRecord.IsDataChanged;
 				}
 			}
 
@@ -188,8 +188,8 @@ namespace Infragistics.Windows.DataPresenter
 						activeDataRecord.CancelUpdate();
 
 					// After CancelUpdate this is normally false, so the command reports handled
-					// only if changes remain.
-					handled = activeDataRecord.IsDataChanged;
+					// only if no changes remain.
+					handled = !activeDataRecord.IsDataChanged;
 				}
 			}
 
