@@ -350,10 +350,12 @@ namespace Infragistics.Windows.DataPresenter
 
 			List<DataRecord> list = new List<DataRecord>();
 
-			// Every selected record is cast to DataRecord here.
-			foreach (DataRecord record in this.SelectedItems.Records)
+			// Only selected data records are considered; other record types are skipped.
+			foreach (Record selectedRecord in this.SelectedItems.Records)
 			{
-				if (record.CanDelete == false)
+				DataRecord record = selectedRecord as DataRecord;
+
+				if (record == null || record.CanDelete == false)
 					continue;
 
 				list.Add(record);
@@ -474,7 +476,10 @@ namespace Infragistics.Windows.DataPresenter
 					return resource;
 			}
 
-			return this.FindResource(elementType);
+			if (!walkResourceChain)
+				return null;
+
+			return this.TryFindResource(elementType);
 		}
 
 		internal object GetDefaultResource(Type key, bool walkResourceChain)
@@ -1050,14 +1055,13 @@ namespace Infragistics.Windows.DataPresenter
 			}
             else
             {
-                // When generating a report invoke directly rather than
-                // going through the dispatcher.
+                // When generating a report wait for the call rather than
+                // queuing it.
                 //
                 if (this.IsReportControl)
                 {
-                    // In report mode the call repeats itself directly; CheckAccess is still false,
-                    // so this keeps looping.
-                    this.OnRootCollectionChanged();
+                    // In report mode the call is made synchronously on the dispatcher's thread.
+                    this.Dispatcher.Invoke(DispatcherPriority.Send, new MethodDelegate(this.OnRootCollectionChanged));
                     return;
                 }
 
