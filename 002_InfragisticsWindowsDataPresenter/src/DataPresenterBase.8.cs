@@ -438,9 +438,11 @@ namespace Infragistics.Windows.DataPresenter
 						}
 					}
 
-					// This block runs for every column, including the target and those before it,
-					// so definitions left of the target are counted twice in the star and peg
-					// totals; the row loop below counts each once.
+					// Definitions left of the target were counted above, so this block covers the
+					// target and those after it; like the row loop below, each is counted once.
+					if ( i < equalColumnIndex )
+						continue;
+
 					if ( gridLength.IsStar )
 					{
 						starCount++;
