@@ -432,7 +432,7 @@ namespace Infragistics.Windows.DataPresenter
 					// select a new cell so assume that we have something to remove from the
 					// selection.
 					//
-					if (item is Record)
+					if (item is Record && item == rp.Record)
 						return null;
 					else if (item is Cell && !((Cell)item).Record.IsSiblingOf(rp.Record))
 						return this.GetNearestCompatibleCell(item, p);
