@@ -411,10 +411,9 @@ namespace Infragistics.Windows.DataPresenter
 			DataPresenterBase.InternalRecordsPropertyKey = DependencyProperty.RegisterReadOnly("InternalRecords",
 				typeof(System.Collections.IList), typeof(DataPresenterBase),
 				new FrameworkPropertyMetadata());
-			// InternalRecordsProperty is taken from RecordsPropertyKey, not
-			// InternalRecordsPropertyKey, so it is the same DependencyProperty as RecordsProperty
-			// and reads of it return the Records value.
-			DataPresenterBase.InternalRecordsProperty = DataPresenterBase.RecordsPropertyKey.DependencyProperty;
+			// InternalRecordsProperty is taken from InternalRecordsPropertyKey, so reads of it
+			// return the InternalRecords value.
+			DataPresenterBase.InternalRecordsProperty = DataPresenterBase.InternalRecordsPropertyKey.DependencyProperty;
 
 			DataPresenterBase.ItemsPanelPropertyKey = DependencyProperty.RegisterReadOnly("ItemsPanel",
 				typeof(System.Windows.Controls.ItemsPanelTemplate), typeof(DataPresenterBase),
