@@ -1216,7 +1216,10 @@ namespace Infragistics.Windows.DataPresenter
 
                     if (LabelLocation.Default != labelLocationResolved)
                         return labelLocationResolved;
+                }
 
+                if (this._presenter != null)
+                {
                     ViewBase view = this._presenter.CurrentViewInternal;
 
                     if (null != view)
