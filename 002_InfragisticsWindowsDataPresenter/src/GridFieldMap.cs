@@ -440,8 +440,11 @@ namespace Infragistics.Windows.DataPresenter
 		private static int GetLargestSequentialOffset(FieldLayout fieldLayout)
 		{
 			// Caps at the last occupied slot, so wrapping and clamping skip trailing empty slots.
+			// Reading Map builds it first when needed, which also sets the last occupied slot.
+			GridFieldMap gridFieldMap = fieldLayout.StyleGenerator.GridFieldMap;
+			Field[,] map = gridFieldMap.Map;
 			return Math.Min(
-				fieldLayout.StyleGenerator.GridFieldMap._maxSeqOffset, 
+				gridFieldMap._maxSeqOffset, 
 				fieldLayout.TotalColumnsGenerated * fieldLayout.TotalRowsGenerated - 1);
 		}
 
