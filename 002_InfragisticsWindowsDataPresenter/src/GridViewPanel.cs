@@ -2903,9 +2903,9 @@ namespace Infragistics.Windows.DataPresenter
 							siblingRecord = viewPanelInfo.GetRecordAtOverallScrollPosition(0);
 					}
 
-					if (lookLeft)
+					if (siblingRecord == null && lookLeft)
 						siblingRecord = viewPanelInfo.GetRecordAtOverallScrollPosition(overallScrollPosition - 1);
-					else if (lookRight)
+					else if (siblingRecord == null && lookRight)
 						siblingRecord = viewPanelInfo.GetRecordAtOverallScrollPosition(overallScrollPosition + 1);
 				}
 				else
@@ -2936,9 +2936,9 @@ namespace Infragistics.Windows.DataPresenter
 							siblingRecord = parentRecordCollection[0] as Record;
 					}
 
-					if (lookLeft)
+					if (siblingRecord == null && lookLeft)
 						siblingRecord = parentRecordCollection[recordCollectionIndex - 1] as Record;
-					else if (lookRight)
+					else if (siblingRecord == null && lookRight)
 						siblingRecord = parentRecordCollection[recordCollectionIndex + 1] as Record;
 				}
 
