@@ -547,9 +547,6 @@ namespace Infragistics.Windows.DataPresenter
 				{
 					area.RefreshAvailableFieldLabels(area.DataPresenter.DefaultFieldLayout, area.AvailableFieldLabels, true);
 					area.RefreshGroupedFieldLabels(area.DataPresenter.DefaultFieldLayout, area.GroupedFieldLabels, true);
-
-					// Every change of the style version also collapses the area.
-					area.IsExpanded = false;
 				}
 			}
 			else if (target != null)
