@@ -192,9 +192,9 @@ namespace Infragistics.Windows.DataPresenter.Internal
 								}
 							}
 							currentPage.AddFieldInfo(pfi);
-							// The new page's fields begin after this index, which is where the
+							// The new page's fields begin at this index, which is where the
 							// next move-back scan starts.
-							lastAssignmentIndex = i + 1;
+							lastAssignmentIndex = i;
 
 							if (shiftedPages)
 								oldPage1.RefreshFirstAndLastSlots();
@@ -421,18 +421,18 @@ namespace Infragistics.Windows.DataPresenter.Internal
 							cellStartToPageStart = shm.GetSizeHolder(this._firstSlot, currentSlot - this._firstSlot).Size;
 						else
 							cellStartToPageStart = 0.0;
-
-						// If we're supposed to be filling the page width then set the extent of any cell that ended on the last slot
-						// overall of the page to fill the length of the page
-						if (extendEndingFieldsToFill && pfi.EndSlot == this._lastSlot)
-							pfi.InitializeExtent(this._overallPanelExtent - cellStartToPageStart);
-
-						pfi.InitializeOffset(cellStartToPageStart);
-
-						// ExtentUsed is the farthest end of any field on the page, measured from
-						// the page start.
-						this._extentUsed = Math.Max(this._extentUsed, cellStartToPageStart + pfi.Extent);
 					}
+
+					// If we're supposed to be filling the page width then set the extent of any cell that ended on the last slot
+					// overall of the page to fill the length of the page
+					if (extendEndingFieldsToFill && pfi.EndSlot == this._lastSlot)
+						pfi.InitializeExtent(this._overallPanelExtent - cellStartToPageStart);
+
+					pfi.InitializeOffset(cellStartToPageStart);
+
+					// ExtentUsed is the farthest end of any field on the page, measured from
+					// the page start.
+					this._extentUsed = Math.Max(this._extentUsed, cellStartToPageStart + pfi.Extent);
 
 					this._finalFieldInfos.Add(pfi.Field, pfi);
 					// Dictionary.Add throws if a field is already present, so each field may be
