@@ -506,6 +506,9 @@ namespace Infragistics.Windows.DataPresenter.Internal
 			{
 				foreach ( SizeHolder holder in _spannedSizeHolders )
 				{
+					if ( null == holder )
+						continue;
+
 					SizeHolder h = holder.GetSizeHolderForCellValue(field);
 					if ( null != h )
 						return h;
@@ -526,6 +529,9 @@ namespace Infragistics.Windows.DataPresenter.Internal
 			{
 				foreach ( SizeHolder holder in this._spannedSizeHolders )
 				{
+					if ( null == holder )
+						continue;
+
 					SizeHolder h = holder.GetSizeHolderForLabel( field );
 					if ( null != h )
 						return h;
@@ -599,6 +605,7 @@ namespace Infragistics.Windows.DataPresenter.Internal
 					// The delta is applied from the last spanned holder back to the first. Each
 					// holder absorbs what its own limits allow, and the rest moves on to the next
 					// one. Null entries are skipped.
+					bool[] changed = new bool[ this._spannedSizeHolders.Length ];
 					for ( int i = this._spannedSizeHolders.Length - 1; i >= 0; i-- )
 					{
 						SizeHolder sh = this._spannedSizeHolders[i];
@@ -607,6 +614,7 @@ namespace Infragistics.Windows.DataPresenter.Internal
 							double currSize = sh.Size;
 							sh.SetSize( currSize + deltaSize, calledFromSizeSetter, false );
 							double newSize = sh.Size;
+							changed[ i ] = newSize != currSize;
 							deltaSize -= ( newSize - currSize );
 
 							// If we have already dealt with the entire delta size we
@@ -628,6 +636,12 @@ namespace Infragistics.Windows.DataPresenter.Internal
 						// This recalculates from the children because clamping can leave the total
 						// different from newValue.
 						this.CalculateTotalSize();
+					}
+
+					for ( int i = 0; i < changed.Length; i++ )
+					{
+						if ( changed[ i ] && null != this._spannedSizeHolders[ i ] )
+							this._spannedSizeHolders[ i ].RaiseSizeEvents();
 					}
 
 					// Set the size based on the delta (if any of the spanned size holders
@@ -886,7 +900,8 @@ namespace Infragistics.Windows.DataPresenter.Internal
 			if ( calledFromSizeSetter && null != this._mergedValues )
 			{
 				// Every merged child is given the same newValue, and each clamps it to its own
-				// limits. Events are suppressed here, and the total is raised once afterwards.
+				// limits. Events are suppressed here; the total and then each child raise theirs
+				// afterwards.
 				for ( int i = 0, count = this._mergedValues.Count; i < count; i++ )
 				{
 					SizeHolder sh = this._mergedValues[ i ];
@@ -895,6 +910,13 @@ namespace Infragistics.Windows.DataPresenter.Internal
 				}
 
 				this.CalculateTotalSize( );
+
+				for ( int i = 0, count = this._mergedValues.Count; i < count; i++ )
+				{
+					if ( null != this._mergedValues[ i ] )
+						this._mergedValues[ i ].RaiseSizeEvents( );
+				}
+
 				return;
 			}
 
@@ -1169,6 +1191,9 @@ namespace Infragistics.Windows.DataPresenter.Internal
 						// either part may have been clamped by its own minimum or maximum.
 						this.CalculateTotalSize();
 					}
+
+					this._cellValueSizeHolder.RaiseSizeEvents();
+					this._labelSizeHolder.RaiseSizeEvents();
 
 					// Set the size based on the delta (if any of the constituent size holders
 					// enforced a specific size) and return.
