@@ -84,7 +84,7 @@ namespace Infragistics.Windows.DataPresenter.Internal
 				if (null == _cellElementsInReportOrder &&
 					_fieldLayout.DataPresenter.IsReportControl)
 				{
-					Control[] cells = new Control[_cellElements.Count];
+					Control[] cells = new Control[null != _cellElements ? _cellElements.Count : 0];
 
 					if (cells.Length > 0)
 					{
