@@ -399,7 +399,7 @@ namespace Infragistics.Windows.DataPresenter
 					if (value)
 						this.DataPresenter.SetActiveRecord(this, false);
 					else
-						this.DataPresenter.SetActiveRecord(this, false);
+						this.DataPresenter.SetActiveRecord(null, false);
 				}
 			}
 		}
@@ -1106,6 +1106,8 @@ namespace Infragistics.Windows.DataPresenter
 						case AddNewRecordLocation.OnTopFixed:
 							return true;
 					}
+
+					return false;
 				}
 
 				return true;
