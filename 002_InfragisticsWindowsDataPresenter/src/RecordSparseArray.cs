@@ -22,9 +22,9 @@ namespace Infragistics.Windows.DataPresenter
 		internal MainRecordSparseArray( RecordCollectionBase ownerCollection, bool manageScrollCounts, int factor, float growthFactor )
 			: base( ownerCollection, manageScrollCounts, factor, growthFactor )
 		{
-			// Starting in step with the presenter means the first query does not dirty counts that
-			// were just built.
-			_verifiedScrollCountVersion = this.DataPresenter.ScrollableRecordCountVersion;
+			// Starting out of step with the presenter means the first query dirties the counts and
+			// records the current version.
+			_verifiedScrollCountVersion = this.DataPresenter.ScrollableRecordCountVersion - 1;
 		}
 
 		#endregion //Constructors
