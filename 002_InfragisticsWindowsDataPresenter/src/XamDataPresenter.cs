@@ -88,7 +88,8 @@ namespace Infragistics.Windows.DataPresenter
 
 			// Storing the getter result as a local value fixes the default GridView before the
 			// base call builds record managers and field layouts that depend on the view.
-			if ( DesignerProperties.GetIsInDesignMode(this) == false )
+			if ( DesignerProperties.GetIsInDesignMode(this) == false &&
+				DependencyPropertyHelper.GetValueSource(this, XamDataPresenter.ViewProperty).BaseValueSource == BaseValueSource.Default )
 			{
 				// set the view if it isn't already set
 				SetValue( XamDataPresenter.ViewProperty, viewToUse );
