@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Globalization;
 using System.Reflection;
 using System.Threading;
 using DexterLib;
@@ -122,6 +123,8 @@ namespace FxVideoEncoder
                 CurrentEncoderOutput.InputMedia.Path = InputFilePath;
                 CurrentEncoderOutput.OutputMedia = new MediaInfo();
                 CurrentEncoderOutput.OutputMedia.Path = outputfile;
+                NextOutputLine = -1;
+                ConsoleRead.Reset();
                 // A requested duration takes priority. When it is zero, SetInputMediaDuration
                 // later copies the input's own duration here so that progress percentages can
                 // still be computed.
@@ -221,7 +224,7 @@ namespace FxVideoEncoder
                                             {
                                                 try
                                                 {
-                                                    double dtime = double.Parse(s.Substring("time=".Length));
+                                                    double dtime = double.Parse(s.Substring("time=".Length), CultureInfo.InvariantCulture);
                                                     // Example: time=30.5 with a 122-second duration
                                                     // gives 30.5 * 100 / 122 = 25 percent.
                                                     double percentComplete = (dtime * (double)100) / CurrentEncoderOutput.OutputMedia.Duration.TotalSeconds;
@@ -326,13 +329,13 @@ namespace FxVideoEncoder
                 string[] parts = linelc.Split(",".ToCharArray());
                 foreach (string part in parts)
                 {
-                    if (new Regex(@"\d.\d+ fps").IsMatch(part))
+                    if (new Regex(@"\d+(\.\d+)? fps").IsMatch(part))
                     {
                         string s1 = part.Trim();
                         string[] splitter = s1.Split(" ".ToCharArray());
                         if (null != splitter && splitter.Length > 0)
                         {
-                            double d = double.Parse(splitter[0]);
+                            double d = double.Parse(splitter[0], CultureInfo.InvariantCulture);
                             // Convert.ToInt32 rounds to the nearest even integer on ties. For
                             // example, "29.97 fps" gives 30.
                             CurrentEncoderOutput.InputMedia.FramesPerSecond = Convert.ToInt32(d);
@@ -340,14 +343,13 @@ namespace FxVideoEncoder
                     }
                     else if (new Regex(@"\dx\d").IsMatch(part))
                     {
-                        // Example: the part " 640x480" splits into " 640" and "480". int.Parse
+                        // Example: the part " 640x480" splits into " 640" and "480". int.TryParse
                         // accepts the surrounding whitespace, giving 640 by 480. A part with any
-                        // extra text after the height fails to parse and is skipped by the catch.
+                        // extra text after the height fails to parse and is skipped.
                         string[] Dimensions = part.Split("x".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                        if (Dimensions.Length == 2)
+                        int width, height;
+                        if (Dimensions.Length == 2 && int.TryParse(Dimensions[0], out width) && int.TryParse(Dimensions[1], out height))
                         {
-                            int width = int.Parse(Dimensions[0]);
-                            int height = int.Parse(Dimensions[1]);
                             CurrentEncoderOutput.InputMedia.Dimensions = new Size(width, height);
                         }
                     }
@@ -370,23 +372,22 @@ namespace FxVideoEncoder
                 string[] parts = linelc.Split(",".ToCharArray());
                 foreach (string part in parts)
                 {
-                    if (new Regex(@"\d.\d+ fps").IsMatch(part))
+                    if (new Regex(@"\d+(\.\d+)? fps").IsMatch(part))
                     {
                         string s1 = part.Trim();
                         string[] splitter = s1.Split(" ".ToCharArray());
                         if (null != splitter && splitter.Length > 0)
                         {
-                            double d = double.Parse(splitter[0]);
+                            double d = double.Parse(splitter[0], CultureInfo.InvariantCulture);
                             CurrentEncoderOutput.OutputMedia.FramesPerSecond = Convert.ToInt32(d);
                         }
                     }
                     else if (new Regex(@"\dx\d").IsMatch(part))
                     {
                         string[] Dimensions = part.Split("x".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                        if (Dimensions.Length == 2)
+                        int width, height;
+                        if (Dimensions.Length == 2 && int.TryParse(Dimensions[0], out width) && int.TryParse(Dimensions[1], out height))
                         {
-                            int width = int.Parse(Dimensions[0]);
-                            int height = int.Parse(Dimensions[1]);
                             CurrentEncoderOutput.OutputMedia.Dimensions = new Size(width, height);
                         }
                     }
@@ -580,8 +581,8 @@ namespace FxVideoEncoder
                 if (value.TotalSeconds > 0)
                 {
                     // Example: 90 seconds is emitted as "-t 90". A fractional value is emitted
-                    // with its decimals, formatted using the current culture.
-                    OptionsCollection.Set("-t", value.TotalSeconds.ToString());
+                    // with its decimals, with a point whatever the current culture.
+                    OptionsCollection.Set("-t", value.TotalSeconds.ToString(CultureInfo.InvariantCulture));
                 }
             }
         }
