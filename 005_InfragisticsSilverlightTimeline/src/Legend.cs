@@ -261,7 +261,7 @@ namespace Infragistics.Silverlight.Timeline
                     // A non-string title such as an element is used as it is; only a null or empty
                     // string gets the default name.
                     var titleString = title as string;
-                    if (string.IsNullOrEmpty(titleString))
+                    if (titleString != null && titleString.Length == 0)
                     {
                         title = SR.GetString("Series") + i;
                     }
