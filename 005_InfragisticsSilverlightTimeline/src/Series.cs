@@ -489,7 +489,10 @@ namespace Infragistics.Silverlight.Timeline
 
 			INotifyCollectionChanged notifyingSource = source as INotifyCollectionChanged;
 			if (notifyingSource != null)
+			{
+				notifyingSource.CollectionChanged -= new NotifyCollectionChangedEventHandler(DataSourceAsCollection_CollectionChanged);
 				notifyingSource.CollectionChanged += new NotifyCollectionChangedEventHandler(DataSourceAsCollection_CollectionChanged);
+			}
 
 			BindToIEnumerable();
 
@@ -691,6 +694,10 @@ namespace Infragistics.Silverlight.Timeline
 		/// </summary>
 		private void OnDataBindPropertyChanged(DependencyPropertyChangedEventArgs e)
 		{
+			INotifyCollectionChanged oldSource = e.OldValue as INotifyCollectionChanged;
+			if (e.Property == DataSourceProperty && oldSource != null)
+				oldSource.CollectionChanged -= new NotifyCollectionChangedEventHandler(DataSourceAsCollection_CollectionChanged);
+
 			this.DataBind();
 		} 
 		#endregion //BindToData
