@@ -176,7 +176,7 @@ namespace Infragistics.Windows.DataPresenter
 		RecordUpdate = 2,
 		RecordAdd = 3,
 		RecordDelete = 4,
-		Other = 4,
+		Other = 5,
 	}
 
 	/// <summary>How data records are sized.</summary>
