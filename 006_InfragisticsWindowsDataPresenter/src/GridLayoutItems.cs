@@ -299,6 +299,10 @@ namespace Infragistics.Windows.DataPresenter
 				this._gc.RowSpan = rowSpan;
 				this._gc.ColumnSpan = columnSpan;
 				this._gc.Margin = margin;
+				this._gc.ColumnWeight = baseConstraint.ColumnWeight;
+				this._gc.RowWeight = baseConstraint.RowWeight;
+				this._gc.HorizontalAlignment = baseConstraint.HorizontalAlignment;
+				this._gc.VerticalAlignment = baseConstraint.VerticalAlignment;
 			}
 		}
 		#endregion // InitializeGC
