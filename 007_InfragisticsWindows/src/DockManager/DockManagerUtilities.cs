@@ -88,13 +88,14 @@ namespace Infragistics.Windows.DockManager
 		/// </summary>
 		internal static void AdjustIndexForMove(IList items, IList<ContentPane> panes, ref int index)
 		{
+			int targetIndex = index;
 			foreach (ContentPane pane in panes)
 			{
 				int oldIndex = IndexOf(items, pane, true);
 				// Each moved pane that sits before the target slot shifts the slot down by one
 				// once it is removed. Example: index 5 with moved panes at 1 and 7 gives 4.
 				// Placeholders count as the pane's position.
-				if (oldIndex >= 0 && oldIndex < index)
+				if (oldIndex >= 0 && oldIndex < targetIndex)
 					index = index - 1;
 			}
 		} 
@@ -1256,8 +1257,8 @@ namespace Infragistics.Windows.DockManager
 
 			window.Show(owner, activate);
 
-			// Focus goes back to the element that held it before the window was shown.
-			if (activate && oldFocus != null)
+			// When focus was within the window, it goes back to the element that held it before the window was shown.
+			if (activate && hadFocusWithin == true)
 				((IInputElement)oldFocus).Focus();
 		} 
 		#endregion //ShowToolWindow
