@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -59,10 +60,10 @@ public abstract class EncoderTestsBase : IClassFixture<ClipFixture>
         this.clip = clip;
     }
 
-    protected EncoderOutput Encode(EncoderInput input, List<EncoderProgressEventArgs> events = null)
+    protected EncoderOutput Encode(EncoderInput input, List<EncoderProgressEventArgs> events = null, Encoder encoder = null)
     {
         var completed = new ManualResetEvent(false);
-        var encoder = new Encoder();
+        encoder = encoder ?? new Encoder();
         encoder.EncoderEvent += (sender, e) =>
         {
             lock (completed)
@@ -140,6 +141,41 @@ public class EncoderTests : EncoderTestsBase
         Assert.All(encoding, e => Assert.InRange(e.PercentComplete, 0, 101));
         Assert.Equal(EncoderProgressPhase.Completed, events.Last().Phase);
         Assert.Equal(100, events.Last().PercentComplete);
+    }
+
+    [Fact]
+    public void ASecondEncodeOnTheSameEncoderReadsItsOwnConsoleAgain()
+    {
+        var encoder = new Encoder();
+        Encode(new EncoderInput { WorkFolder = NewWorkFolder(), OutputContentType = "mpeg-1" }, null, encoder);
+        var events = new List<EncoderProgressEventArgs>();
+        EncoderOutput output = Encode(new EncoderInput { WorkFolder = NewWorkFolder(), OutputContentType = "mpeg-1" }, events, encoder);
+
+        Assert.Contains(events, e => e.Phase == EncoderProgressPhase.Encoding);
+        Assert.Equal(TimeSpan.FromSeconds(10), output.InputMedia.Duration);
+        Assert.Equal(new Size(320, 240), output.InputMedia.Dimensions);
+    }
+
+    [Fact]
+    public void UnderACommaDecimalCultureTheConsolesNumbersAreReadWithAPoint()
+    {
+        CultureInfo before = CultureInfo.DefaultThreadCurrentCulture;
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var events = new List<EncoderProgressEventArgs>();
+            EncoderOutput output = Encode(new EncoderInput { WorkFolder = NewWorkFolder(), OutputContentType = "mpeg-1" }, events);
+
+            EncoderProgressEventArgs[] encoding = events.Where(e => e.Phase == EncoderProgressPhase.Encoding).ToArray();
+            Assert.NotEmpty(encoding);
+            Assert.All(encoding, e => Assert.InRange(e.PercentComplete, 0, 101));
+            Assert.Equal(25, output.InputMedia.FramesPerSecond);
+            Assert.Equal(25, output.OutputMedia.FramesPerSecond);
+        }
+        finally
+        {
+            CultureInfo.DefaultThreadCurrentCulture = before;
+        }
     }
 
     [Fact]
