@@ -38,7 +38,7 @@ namespace Infragistics.Windows.DataPresenter
 
 		#region ExecuteCommandImpl
 
-#if false // built once: ExecuteCommandImpl(RoutedCommand, object, bool) in DataPresenterBase.2.cs (006) is the fuller copy, its callers use that one
+#if false // built once: ExecuteCommandImpl(RoutedCommand, object, bool) in DataPresenterBase.Commands.cs (006) is the fuller copy, its callers use that one
 		private bool ExecuteCommandImpl( RoutedCommand command, object commandParameter )
 		{
 			if ( null == command )
