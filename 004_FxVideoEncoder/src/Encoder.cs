@@ -184,7 +184,7 @@ namespace FxVideoEncoder
         {
             Process p = (Process)state;
             string line = "";
-            System.Threading.ThreadPool.QueueUserWorkItem((zzz) =>
+            System.Threading.ThreadPool.QueueUserWorkItem((readerState) =>
             {
                 try
                 {
@@ -227,7 +227,7 @@ namespace FxVideoEncoder
                                                     double dtime = double.Parse(s.Substring("time=".Length), CultureInfo.InvariantCulture);
                                                     // Example: time=30.5 with a 122-second duration
                                                     // gives 30.5 * 100 / 122 = 25 percent.
-                                                    double percentComplete = (dtime * (double)100) / CurrentEncoderOutput.OutputMedia.Duration.TotalSeconds;
+                                                    double percentComplete = (dtime * 100) / CurrentEncoderOutput.OutputMedia.Duration.TotalSeconds;
                                                     progressEvent = new EncoderProgressEventArgs(percentComplete, "Encoder in progress", EncoderProgressPhase.Encoding, p.Id);
                                                     FireProgressUpdated(progressEvent);
                                                 }
@@ -604,7 +604,7 @@ namespace FxVideoEncoder
         public bool OverwriteExisting
         {
             get { return OverwriteExisting_p; }
-            set { OverwriteExisting_p = value; if (Convert.ToBoolean(value)) { OptionsCollection.Set("-y", ""); } }
+            set { OverwriteExisting_p = value; if (value) { OptionsCollection.Set("-y", ""); } }
         }
 
         public string OutputFile
