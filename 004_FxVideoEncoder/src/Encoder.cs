@@ -123,7 +123,7 @@ namespace FxVideoEncoder
                 CurrentEncoderOutput.InputMedia.Path = InputFilePath;
                 CurrentEncoderOutput.OutputMedia = new MediaInfo();
                 CurrentEncoderOutput.OutputMedia.Path = outputfile;
-                NextOutputLine = -1;
+                ParseState = -1;
                 ConsoleRead.Reset();
                 // A requested duration takes priority. When it is zero, SetInputMediaDuration
                 // later copies the input's own duration here so that progress percentages can
@@ -175,7 +175,7 @@ namespace FxVideoEncoder
         /// seen yet, 0 means inside the "Input" block, 1 means inside the "Output" block, and 2
         /// means "Stream mapping" has been seen, after which only progress lines are expected.
         /// </summary>
-        private int NextOutputLine = -1;
+        private int ParseState = -1;
         /// <summary>
         /// Runs on a pool thread and hands the reading loop to another pool work item, so the
         /// caller's thread is never blocked by ReadLine.
@@ -204,7 +204,7 @@ namespace FxVideoEncoder
                             // Until "Stream mapping" is seen, lines are treated as header
                             // information. Once it has been seen, lines are read only for
                             // progress.
-                            if (NextOutputLine < 2)
+                            if (ParseState < 2)
                             {
                                 ParseForMediaInfo(line);
                             }
@@ -407,20 +407,20 @@ namespace FxVideoEncoder
             // Section headers only change the state and carry no data of their own.
             if (linelc.StartsWith("input"))
             {
-                NextOutputLine = 0;
+                ParseState = 0;
                 return;
             }
             if (linelc.StartsWith("output"))
             {
-                NextOutputLine = 1;
+                ParseState = 1;
                 return;
             }
             if (linelc.StartsWith("stream mapping"))
             {
-                NextOutputLine = 2;
+                ParseState = 2;
                 return;
             }
-            switch (NextOutputLine)
+            switch (ParseState)
             {
                 case 0:
                     if (linelc.Contains("duration"))
