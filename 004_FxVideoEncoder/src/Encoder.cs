@@ -320,7 +320,10 @@ namespace FxVideoEncoder
             }
         }
 
-        private void SetInputMediaDimensionsAndFps(string linelc)
+        /// <summary>
+        /// Reads a video stream line of the Input or the Output section into the given media.
+        /// </summary>
+        private void SetMediaDimensionsAndFps(string linelc, MediaInfo media)
         {
             try
             {
@@ -338,7 +341,7 @@ namespace FxVideoEncoder
                             double d = double.Parse(splitter[0], CultureInfo.InvariantCulture);
                             // Convert.ToInt32 rounds to the nearest even integer on ties. For
                             // example, "29.97 fps" gives 30.
-                            CurrentEncoderOutput.InputMedia.FramesPerSecond = Convert.ToInt32(d);
+                            media.FramesPerSecond = Convert.ToInt32(d);
                         }
                     }
                     else if (new Regex(@"\dx\d").IsMatch(part))
@@ -350,50 +353,12 @@ namespace FxVideoEncoder
                         int width, height;
                         if (Dimensions.Length == 2 && int.TryParse(Dimensions[0], out width) && int.TryParse(Dimensions[1], out height))
                         {
-                            CurrentEncoderOutput.InputMedia.Dimensions = new Size(width, height);
+                            media.Dimensions = new Size(width, height);
                         }
                     }
                 }
             }
             catch(System.Exception ex)
-            {
-                Trace.WriteLine(ex);
-            }
-        }
-
-        /// <summary>
-        /// This follows the same parsing rules as SetInputMediaDimensionsAndFps, but stores the
-        /// values on the output media.
-        /// </summary>
-        private void SetOutputMediaDimensionsAndFps(string linelc)
-        {
-            try
-            {
-                string[] parts = linelc.Split(",".ToCharArray());
-                foreach (string part in parts)
-                {
-                    if (new Regex(@"\d+(\.\d+)? fps").IsMatch(part))
-                    {
-                        string s1 = part.Trim();
-                        string[] splitter = s1.Split(" ".ToCharArray());
-                        if (null != splitter && splitter.Length > 0)
-                        {
-                            double d = double.Parse(splitter[0], CultureInfo.InvariantCulture);
-                            CurrentEncoderOutput.OutputMedia.FramesPerSecond = Convert.ToInt32(d);
-                        }
-                    }
-                    else if (new Regex(@"\dx\d").IsMatch(part))
-                    {
-                        string[] Dimensions = part.Split("x".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                        int width, height;
-                        if (Dimensions.Length == 2 && int.TryParse(Dimensions[0], out width) && int.TryParse(Dimensions[1], out height))
-                        {
-                            CurrentEncoderOutput.OutputMedia.Dimensions = new Size(width, height);
-                        }
-                    }
-                }
-            }
-            catch (System.Exception ex)
             {
                 Trace.WriteLine(ex);
             }
@@ -429,13 +394,13 @@ namespace FxVideoEncoder
                     }
                     else if (linelc.Contains("video"))
                     {
-                        SetInputMediaDimensionsAndFps(linelc);
+                        SetMediaDimensionsAndFps(linelc, CurrentEncoderOutput.InputMedia);
                     }
                     break;
                 case 1:
                     if (linelc.Contains("video"))
                     {
-                        SetOutputMediaDimensionsAndFps(linelc);
+                        SetMediaDimensionsAndFps(linelc, CurrentEncoderOutput.OutputMedia);
                     }
                     break;
             }
