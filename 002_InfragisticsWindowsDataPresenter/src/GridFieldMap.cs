@@ -442,7 +442,7 @@ namespace Infragistics.Windows.DataPresenter
 			// Caps at the last occupied slot, so wrapping and clamping skip trailing empty slots.
 			// Reading Map builds it first when needed, which also sets the last occupied slot.
 			GridFieldMap gridFieldMap = fieldLayout.StyleGenerator.GridFieldMap;
-			Field[,] map = gridFieldMap.Map;
+			_ = gridFieldMap.Map;
 			return Math.Min(
 				gridFieldMap._maxSeqOffset, 
 				fieldLayout.TotalColumnsGenerated * fieldLayout.TotalRowsGenerated - 1);
