@@ -785,11 +785,11 @@ namespace Infragistics.Windows.DataPresenter
 
 						if (dataRecord != null)
 						{
-							// The first/last-in-record flags are exclusive. A record with a single
-							// displayed cell only reports CellFirstInRecord.
+							// The first/last-in-record flags are independent. The only displayed cell
+							// of a record reports both.
 							if (cell == dataRecord.FirstDisplayedCell)
 								state |= States.CellFirstInRecord;
-							else if (cell == dataRecord.LastDisplayedCell)
+							if (cell == dataRecord.LastDisplayedCell)
 								state |= States.CellLastInRecord;
 
 						}

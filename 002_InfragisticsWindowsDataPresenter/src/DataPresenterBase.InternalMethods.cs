@@ -76,9 +76,7 @@ namespace Infragistics.Windows.DataPresenter
 					}
 				}
 
-				// This compares the exact type, so a class derived from Field does not take this
-				// branch.
-				if (identifyByField == true && item.GetType() == typeof(Field))
+				if (identifyByField == true && item is Field)
 				{
 					if (this.SelectedItems.Cells.Count > 0)
 						newSelectedItemHolder.SetCells(this.SelectedItems.Cells);

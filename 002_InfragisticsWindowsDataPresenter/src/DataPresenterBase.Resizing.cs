@@ -1037,14 +1037,14 @@ namespace Infragistics.Windows.DataPresenter
 
             // if resizing in xaxis...
             bool canResizeInCurrentLabelLocation = resizeInXAxis ? field.Owner.IsHorizontal : !field.Owner.IsHorizontal;
-            // Dragging along the record axis resizes record height, which labels cannot do and
-            // which the record sizing mode must allow.
+            // Dragging along the record axis resizes record height, which labels in a separate
+            // header cannot do and which the record sizing mode must allow.
             if (canResizeInCurrentLabelLocation)
             {
                 if (currentView.IsLogicalFieldHeightResizingAllowed == false)
                     return false;
 
-                if (resizableItem is LabelPresenter)
+                if (resizableItem is LabelPresenter && field.Owner.HasSeparateHeader)
                     return false;
 
                 switch ( field.Owner.DataRecordSizingModeResolved )

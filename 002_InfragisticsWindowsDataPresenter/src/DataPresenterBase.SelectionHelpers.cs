@@ -362,11 +362,13 @@ namespace Infragistics.Windows.DataPresenter
 
 		private double CalculateScrollOffsetFactorInRecords(ScrollSpeed speed, double viewportExtent)
 		{
-			// Scrolling by records steps two records at Fast and one at every other speed. The
-			// viewport extent is not used here.
+			// Scrolling by records steps two records at Fast, Faster and Fastest and one at the
+			// slower speeds. The viewport extent is not used here.
 			switch (speed)
 			{
 				case ScrollSpeed.Fast:
+				case ScrollSpeed.Faster:
+				case ScrollSpeed.Fastest:
 					return 2;
 				default:
 					return 1;

@@ -166,19 +166,20 @@ namespace Infragistics.Windows.DataPresenter
 				this._dataTypeExplicitySet = true;
                 this.CacheDataType( (Type)this.GetValue( DataTypeProperty ) );
 
-                // The default expandability is recomputed only while IsExpandable has no explicit
-                // value, because an explicit value always wins in IsExpandableResolved.
+                // A string is IEnumerable (of char) but must never become an expandable child
+                // list, so it is excluded before the IEnumerable test. For example,
+                // typeof(List<int>) is expandable by default, while typeof(string) and
+                // typeof(int) are not.
+                if (this._cachedDataTypeUnderlying == null || this._cachedDataTypeUnderlying == typeof(string))
+                    this._isExpandableByDefault = false;
+                else
+                    this._isExpandableByDefault = typeof(IEnumerable).IsAssignableFrom(this._cachedDataTypeUnderlying);
+
+                // The default follows every DataType change, but the owner is told only while
+                // IsExpandable has no explicit value, because an explicit value always wins in
+                // IsExpandableResolved.
                 if (!this._cachedIsExpandable.HasValue)
                 {
-                    // A string is IEnumerable (of char) but must never become an expandable child
-                    // list, so it is excluded before the IEnumerable test. For example,
-                    // typeof(List<int>) is expandable by default, while typeof(string) and
-                    // typeof(int) are not.
-                    if (this._cachedDataTypeUnderlying == null || this._cachedDataTypeUnderlying == typeof(string))
-                        this._isExpandableByDefault = false;
-                    else
-                        this._isExpandableByDefault = typeof(IEnumerable).IsAssignableFrom(this._cachedDataTypeUnderlying);
-
 					if ( this._owner != null )
 					{
 						// The owning collection is told first, so its expandable-field bookkeeping

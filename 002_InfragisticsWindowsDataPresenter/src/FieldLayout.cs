@@ -1778,9 +1778,9 @@ namespace Infragistics.Windows.DataPresenter
         [EditorBrowsable(EditorBrowsableState.Never)]
         public void ResetSettings()
         {
-           // Drops the reference without unhooking PropertyChanged, so the old settings object
-           // still calls OnSettingsPropertyChanged.
-           _settings = null;
+           // Setting null detaches the handler and raises Settings; the next read of Settings may
+           // create a fresh, empty object.
+           this.Settings = null;
         }
         #endregion //Settings
 

@@ -3113,13 +3113,13 @@ namespace Infragistics.Windows.DataPresenter
 						// offset starts again at 0, so the same records stay in view.
 						sd._offset.X = sd._offset.Y;
 						sd._offset.Y = 0;
-						this.SetHorizontalOffset(0);
+						this.SetVerticalOffset(0);
 					}
 					else
 					{
 						sd._offset.Y = sd._offset.X;
 						sd._offset.X = 0;
-						this.SetVerticalOffset(0);
+						this.SetHorizontalOffset(0);
 					}
 
 					this.InvalidateMeasure();
@@ -4073,7 +4073,7 @@ namespace Infragistics.Windows.DataPresenter
 		{
 			if (!this.IsRootPanel)
 			{
-				this.RootPanel.LineUp();
+				this.RootPanel.LineLeft();
 				return;
 			}
 

@@ -422,9 +422,7 @@ namespace Infragistics.Windows.DataPresenter
 				if (_enabled != value)
 				{
 					_enabled = value;
-					// The notification name is IsEnabled rather than Enabled, so that bindings on
-					// IsEnabled update.
-					this.RaisePropertyChangedEvent("IsEnabled");
+					this.RaisePropertyChangedEvent("Enabled");
 				}
 			}
 		}

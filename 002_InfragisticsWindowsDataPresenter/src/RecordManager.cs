@@ -1471,7 +1471,7 @@ namespace Infragistics.Windows.DataPresenter
 						records[i] = null;
 						removeCount++;
 					}
-					else if ( i != removeCount )
+					else if ( removeCount > 0 )
 					{
 						records[i - removeCount] = record;
 					}
@@ -2435,7 +2435,7 @@ namespace Infragistics.Windows.DataPresenter
 										{
 											DataRecord record = _unsortedRecords.SparseArray.GetItem( index + i, false ) as DataRecord;
 											if ( record != null )
-												record.InitializeDataItem( e.NewItems[i], index );
+												record.InitializeDataItem( e.NewItems[i], index + i );
 										}
 									}
 									else

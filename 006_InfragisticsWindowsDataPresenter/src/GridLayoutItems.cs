@@ -191,11 +191,11 @@ namespace Infragistics.Windows.DataPresenter
 				FieldLayout fieldLayout = this.Field.Owner;
 				bool usingCellPresenters = fieldLayout != null && fieldLayout.UseCellPresenters;
 
-				// Only labels drop the minimum to 0, and only when cell presenters are used.
-				// Cells, and labels without cell presenters, keep the 6-unit floor.
+				// Only labels drop the minimum to 0, and only when cell presenters are not used.
+				// Cells, and labels with cell presenters, keep the 6-unit floor.
 				if ( this.IsLabel )
 				{
-					if ( usingCellPresenters )
+					if ( !usingCellPresenters )
 						minimumExtent = 0;
 				}
 

@@ -938,7 +938,7 @@ namespace Infragistics.Windows.DataPresenter.Internal
 
 		/// <summary>
 		/// The merged values are combined by maximum, not by sum. Size is the largest child size
-		/// that has one, MinSize is the largest minimum, and MaxSize is the smallest finite max. If
+		/// that has one, MinSize is the largest minimum, and MaxSize is the largest finite max. If
 		/// any child has no max or an infinite one, MaxSize is NaN, meaning no limit.
 		/// </summary>
 		private void CalculateTotalSize( )
@@ -991,7 +991,7 @@ namespace Infragistics.Windows.DataPresenter.Internal
 						maxMaxSizeVal = maxMaxSize;
 						hasAtlestOneMaxSize = true;
 					}
-					else if ( maxMaxSize < maxMaxSizeVal )
+					else if ( maxMaxSize > maxMaxSizeVal )
 						maxMaxSizeVal = maxMaxSize;
 				}
 			}
