@@ -1049,9 +1049,7 @@ namespace Infragistics.Silverlight.Timeline
 
 			{
 
-				// This branch always binds FormattedTextProperty with no Source, so it ignores the
-				// property and source passed in and falls back to the DataContext.
-				SetBinding( FormattedTextProperty, new Binding() { Converter = new StringFormatConverter(), ConverterParameter = StringFormat } );
+				SetBinding( p, new Binding() { Converter = new StringFormatConverter(), Source = source, ConverterParameter = StringFormat } );
 
 			}
 

@@ -255,9 +255,9 @@ namespace Infragistics.Silverlight.Timeline
 
         internal override System.Collections.Generic.IEnumerable<double> GetIntervals(double interval)
         {
-            // Repeated addition can drift, so the last tick may be skipped when the sum lands just
-            // above InternalMaximum. A zero interval would never end the loop.
-            for (double d = InternalMinimum; d <= InternalMaximum; d += interval)
+            // Each step removes the noise of the addition, so the last tick is not lost to drift.
+            // A zero interval would never end the loop.
+            for (double d = InternalMinimum; d <= InternalMaximum; d = GetNextPosition(d, true, false, interval))
             {
                 yield return d;
             }
@@ -268,9 +268,9 @@ namespace Infragistics.Silverlight.Timeline
             double value = current;
             if (!alignToInterval)
             {
-                // When not aligning, moving forward subtracts one interval and moving backward
-                // adds one.
-                double coef = forward == true ? -1 : 1;
+                // When not aligning, moving forward adds one interval and moving backward
+                // subtracts one.
+                double coef = forward == true ? 1 : -1;
                 value = RemoveNoiseFromDoubleMath(current + RemoveNoiseFromDoubleMath(coef * interval));
             }
             else
