@@ -21,7 +21,7 @@ namespace Aqua.Security
         /// This method handles the creation of the <code>LiveOperatingEnvironment</code>
         /// and user authentication.
         /// </summary>
-        /// <param name="criteria"></param>
+        /// <param name="criteria">The user name and password to sign in with.</param>
         /// <returns></returns>
         public LiveStatus AuthenticateUser(CommandCriteria criteria)
         {
@@ -39,7 +39,7 @@ namespace Aqua.Security
                 // and the call returns a status flagged as a login error.
                 string liveUri = ConfigurationManager.AppSettings["LiveUri"].ToString();
 
-                token = WindowsLiveIdentityExtension.GetWindowsLiveAuthenticationToken(new NetworkCredential("demo.user@mail.example", "PASSWORD_PLACEHOLDER", liveUri));
+                token = WindowsLiveIdentityExtension.GetWindowsLiveAuthenticationToken(new NetworkCredential(criteria.UserName, criteria.Password, liveUri));
 
 
                 Uri url = new Uri(liveUri);

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using Aqua.Security;
 using Infragistics.Guidance.Aqua.Model;
 using Infragistics.Guidance.Aqua.Model.Framework;
@@ -9,7 +10,11 @@ namespace SignInExample
     {
         private static int Main()
         {
-            LiveStatus status = new SecurityServices().AuthenticateUser(new CommandCriteria());
+            LiveStatus status = new SecurityServices().AuthenticateUser(new CommandCriteria
+            {
+                UserName = ConfigurationManager.AppSettings["UserName"],
+                Password = ConfigurationManager.AppSettings["Password"]
+            });
 
             Console.WriteLine("HasLoginErrors:           " + status.HasLoginErrors);
             Console.WriteLine("LoginErrorMessage:        " + status.LoginErrorMessage);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using Aqua.Security;
 using Infragistics.Guidance.Aqua.Model;
 using Infragistics.Guidance.Aqua.Model.Framework;
@@ -13,12 +14,14 @@ namespace SignIn.Tests
         public void SignsInWithTheConfiguredLiveUri()
         {
             // The test project's App.config holds an absolute LiveUri.
-            LiveStatus status = new SecurityServices().AuthenticateUser(new CommandCriteria());
+            LiveStatus status = new SecurityServices().AuthenticateUser(new CommandCriteria { UserName = "jane@example.org", Password = "secret" });
 
             Assert.False(status.HasLoginErrors);
             Assert.Null(status.LoginErrorMessage);
             Assert.False(string.IsNullOrEmpty(status.Token));
             Assert.NotNull(status.LiveOperatingEnvironment);
+            // The sign-in service issues the token for the criteria's user, at the LiveUri.
+            Assert.StartsWith("jane@example.org@http://127.0.0.1:8400/#", Encoding.UTF8.GetString(Convert.FromBase64String(status.Token)));
         }
 
         [Fact]

@@ -5,5 +5,8 @@ namespace Infragistics.Guidance.Aqua.Model.Framework
     /// </summary>
     public class CommandCriteria
     {
+        public string UserName { get; set; }
+
+        public string Password { get; set; }
     }
 }
